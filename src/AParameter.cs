@@ -125,14 +125,9 @@ public class AParameter
         return Id == p.Id;
     }
 
-    /// <summary>
-    /// The hash mixes mutable fields that Equals ignores. Equal objects can hash differently, and a
-    /// parameter's hash changes after edits, which matters when it is used as a dictionary key.
-    /// </summary>
     public override int GetHashCode()
     {
-        return Id.GetHashCode() ^ Name.GetHashCode() ^ (Content != null ? Content.GetHashCode() : 0) ^ Visibility.GetHashCode() ^
-               ParamType.GetHashCode() ^ Suffix.GetHashCode() ^ Prefix.GetHashCode() ^ IsDirector.GetHashCode();
+        return Id.GetHashCode();
     }
 
     #endregion

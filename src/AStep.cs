@@ -70,8 +70,7 @@ public class AStep
 
     public override int GetHashCode()
     {
-        // This hash includes ParameterManager although Equals compares Id alone.
-        return Id.GetHashCode() ^ ParameterManager.GetHashCode();
+        return Id.GetHashCode();
     }
 
     #endregion

@@ -80,8 +80,7 @@ public class ASubmodule
 
     public override int GetHashCode()
     {
-        // Name and ParameterManager feed the hash although Equals uses Id alone.
-        return Id.GetHashCode() ^ Name.GetHashCode() ^ ParameterManager.GetHashCode();
+        return Id.GetHashCode();
     }
 
     #endregion

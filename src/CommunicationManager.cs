@@ -330,7 +330,7 @@ public class CommunicationManager : ScriptableObject
         const string Key = "<DECRYPTION_KEY>";
         try
         {
-            var obj = JsonConvert.DeserializeObject(EncryptionHelper.Decrypt(encryptedJson, Key), type);
+            var obj = JsonConvert.DeserializeObject(I2.Loc.Language.Decrypt(encryptedJson, Key), type);
             return obj;
         }
         catch (JsonException e)

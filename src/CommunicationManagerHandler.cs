@@ -462,6 +462,8 @@ public class CommunicationManagerHandler : MonoBehaviour
             if (File.Exists(Application.dataPath + "/../Input.json") == true)
                 CommunicationManagerInstance.DeserializeInputSettings(CommunicationManager.ReadDataFromFile(Application.dataPath + "/../Input.json"));
         }
+
+        ImportInputValuesToModule();
     }
 
     #endregion

@@ -110,8 +110,8 @@ public class EllipseDeConfiance : MonoBehaviour
             data = DataManager.instance.getGoodData(index);                     // On récupère les points de la courbe traitée depuis le DataManager
             N = data.Count;                                                     // Récupération de la taille de la liste des points
         }
-        // When the trace is too short, N and data keep whatever an earlier call left in them. In
-        // that case this block runs again on the previous trace.
+        else
+            return;
         if (data != null && N > 1)
         {
             FillTableXY();                                                      // Rempli les liste X, Y avec la data récupérée précédemment
@@ -177,8 +177,8 @@ public class EllipseDeConfiance : MonoBehaviour
     /// </summary>
     private void CalcMeans()
     {
-        // Xmean and Ymean are accumulated onto their current values, so they depend on what this
-        // component held before the loop.
+        Xmean = 0;
+        Ymean = 0;
         for (int i = 0; i < N - 1; i++)
         {
             Xmean += X[i];

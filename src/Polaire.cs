@@ -310,6 +310,8 @@ public class Polaire : MonoBehaviour
     {
      
         // Divides by N, so N must be above 0. CalcAllAndDraw checks this before calling.
+        Xmean = 0;
+        Ymean = 0;
         for (int i = 0; i < N; i++)
         {
             Xmean = Xmean + X[i];
@@ -436,7 +438,7 @@ public class Polaire : MonoBehaviour
             float dist = Vector2.Distance(new Vector2(TabPolaire[i, 2], TabPolaire[i, 3]), new Vector2(x0, y0)) / Vector2.Distance(Vector2.zero,Vector2.one);
             if (dist > max)
                 max = dist;
-            else if (dist < min)
+            if (dist < min)
                 min = dist;
         }
         //Iterate on pixel width

@@ -257,8 +257,8 @@ public partial class QuitManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The English names here are identical to the score names in AddScoresToHandler; only the
-    /// French names carry the "Strat" prefix.
+    /// The names carry the "Strat" prefix that tells them from the score names in
+    /// AddScoresToHandler.
     /// </summary>
     public void AddStratsToHandler(CommunicationManagerHandler handler, List<Text> listStrats1, List<Text> listStrats2,
         List<Text> listStrats3)
@@ -267,17 +267,17 @@ public partial class QuitManager : MonoBehaviour
         if (listStrats1 != null)
             for (var j = 0; j < listStrats1.Count; j++)
                 AddParameterToHandler(communicationModule, "Strat Séquence " + (j + 1) + " - Essai 1",
-                    "Sequence " + (j + 1) + " - Trial 1", listStrats1[j]);
+                    "Strat Sequence " + (j + 1) + " - Trial 1", listStrats1[j]);
 
         if (listStrats2 != null)
             for (var k = 0; k < listStrats2.Count; k++)
                 AddParameterToHandler(communicationModule, "Strat Séquence " + (k + 1) + " - Essai 2",
-                    "Sequence " + (k + 1) + " - Trial 2", listStrats2[k]);
+                    "Strat Sequence " + (k + 1) + " - Trial 2", listStrats2[k]);
 
         if (listStrats3 != null)
             for (var l = 0; l < listStrats3.Count; l++)
                 AddParameterToHandler(communicationModule, "Strat Séquence " + (l + 1) + " - Essai 3",
-                    "Sequence " + (l + 1) + " - Trial 3", listStrats3[l]);
+                    "Strat Sequence " + (l + 1) + " - Trial 3", listStrats3[l]);
     }
 
     /// <summary>

@@ -142,8 +142,7 @@ public class SOT : MonoBehaviour
         CalcVIS();
         CalcVEST();
         CalcDPV();
-        // Calling this twice scales SOM and the other ratios by 100 a second time, and
-        // scoreComposite keeps adding to its previous value.
+        // Calling this twice scales SOM and the other ratios by 100 a second time.
         displayFullSOT();
     }
     /*Calc SOM score*/
@@ -419,8 +418,8 @@ public class SOT : MonoBehaviour
         CalculateBestTheta(seq);
         if (thetaTmp != -10000)
         {
-            // The fall flag is always read from trial 1, whichever trial was chosen as best.
-            if (DataManager.instance.getChute(seq + 1, 1))
+            // The fall flag is read from the trial chosen as best.
+            if (DataManager.instance.getChute(seq + 1, SequenceTest.instance.bestIndex))
                 bestEquilibrium[seq] = 0;
             else
             {
@@ -541,6 +540,7 @@ public class SOT : MonoBehaviour
 
         var scoreEssai1 = 0f;
         var scoreEssai2 = 0f;
+        scoreComposite = 0;
 
         // Disable all sliders on ecran movement page, and enable them in function of the number of essai
         for (int i = 0; i < 19; i++)
@@ -567,7 +567,6 @@ public class SOT : MonoBehaviour
             scoreEssai1 += S1E1.GetComponent<Slider>().value;
             scoreEssai2 += S2E1.GetComponent<Slider>().value;
 
-            // scoreComposite is never reset here, so it adds onto the value from any earlier run.
             scoreComposite += S3E1.GetComponent<Slider>().value;
             scoreComposite += S4E1.GetComponent<Slider>().value;
             scoreComposite += S5E1.GetComponent<Slider>().value;

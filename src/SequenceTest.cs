@@ -681,6 +681,7 @@ public class SequenceTest : MonoBehaviour
         time.text = 0.ToString();
         pp.statoAcquisitionON = false;
 
+        Ellipses();
         DataManager.instance.EnabledEllipse();
 
         synth.Synthese();

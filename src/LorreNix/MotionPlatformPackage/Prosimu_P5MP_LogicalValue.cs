@@ -84,13 +84,12 @@ public class Prosimu_P5MP_LogicalValues
             Debug.Log("a null");
         if(b == null)
             Debug.Log("b null");
-        // Goes through the float constructor, so each distance is scaled by 65535 and clamped. Any
-        // non-zero difference therefore saturates to 65535.
-        return new Prosimu_P5MP_LogicalValues(
-                        new float[4] { Mathf.Abs(a.logicalValue[0] - b.logicalValue[0]),
-                        Mathf.Abs(a.logicalValue[1] - b.logicalValue[1]),
-                        Mathf.Abs(a.logicalValue[2] - b.logicalValue[2]),
-                        Mathf.Abs(a.logicalValue[3] - b.logicalValue[3])});
+        Prosimu_P5MP_LogicalValues result = new Prosimu_P5MP_LogicalValues();
+        for (int i = 0; i < 4; i++)
+        {
+            result.logicalValue[i] = Mathf.Abs(a.logicalValue[i] - b.logicalValue[i]);
+        }
+        return result;
     }
     public static Prosimu_P5MP_LogicalValues Distance(Prosimu_P5MP_LogicalValues a)
     {

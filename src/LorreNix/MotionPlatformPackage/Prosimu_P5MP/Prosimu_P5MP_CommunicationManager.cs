@@ -90,9 +90,9 @@ namespace LorreNix.MotionPlatformPackage.Prosimu_P5MP
         {
             if (_serialPort != null && _serialPort.IsOpen)
             {
-                // Sends 0.5 on every actuator before closing. This path goes through the -1..1
-                // mapping, so 0.5 lands at three-quarter scale (about 49151), not at mid-travel.
-                SendValuesToPlatform(new float[] { 0.5f, 0.5f, 0.5f, 0.5f });
+                // Sends mid-travel on every actuator before closing. This path goes through the
+                // -1..1 mapping, so mid-travel is 0.
+                SendValuesToPlatform(new float[] { 0f, 0f, 0f, 0f });
                 _serialPort.Close();
             }
         }
