@@ -67,15 +67,19 @@ namespace UnityEngine.StandIn
         /// <summary>Calls a message method (public or not, inherited or not); an exception is logged.</summary>
         internal static void Send(MonoBehaviour b, string message)
         {
-            for (Type t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            var key = Tuple.Create(b.GetType(), message);
+            if (!messages.TryGetValue(key, out MethodInfo m))
             {
-                MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                if (m == null) continue;
-                try { m.Invoke(b, null); }
-                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-                return;
+                for (Type t = b.GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                    m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                messages[key] = m;
             }
+            if (m == null) return;
+            try { m.Invoke(b, null); }
+            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
         }
+
+        static readonly Dictionary<Tuple<Type, string>, MethodInfo> messages = new Dictionary<Tuple<Type, string>, MethodInfo>();
 
         static IEnumerable<MonoBehaviour> Running()
         {
@@ -91,6 +95,7 @@ namespace UnityEngine.StandIn
             time += dt;
             deltaTime = dt;
 
+            Input.BeginFrame();
             inFixedUpdate = true;
             while (fixedTime + Time.fixedDeltaTime <= time)
             {
@@ -288,15 +293,16 @@ namespace UnityEngine
 
         internal static void Press(string key) { lock (pressed) pressed.Add(key.Trim()); }
 
-        internal static void EndFrame()
+        internal static void BeginFrame()
         {
             lock (pressed)
             {
-                down.Clear();
                 down.UnionWith(pressed);
                 pressed.Clear();
             }
         }
+
+        internal static void EndFrame() { down.Clear(); }
 
         internal static void Clear() { lock (pressed) { pressed.Clear(); down.Clear(); } }
 

@@ -57,8 +57,11 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return Engine.GameObjects.Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components).OfType<T>().Where(c => c).ToArray();
+            var found = new List<T>();
+            foreach (GameObject g in Engine.GameObjects)
+                foreach (Component c in g.components)
+                    if (c is T t && c.Alive && g.activeInHierarchy) found.Add(t);
+            return found.ToArray();
         }
     }
 

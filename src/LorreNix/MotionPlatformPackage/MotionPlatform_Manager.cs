@@ -19,18 +19,22 @@ namespace LorreNix.MotionPlatformPackage
         /// </summary>
         public Transform trackedObject;
 
+        // The scene's controllers, found when the scene wakes up, so that one whose device could
+        // not be reached is still known.
+        MotionVR_BaseController[] controllers;
+
         void Awake()
         {
             instance = this;
+            controllers = FindObjectsOfType<MotionVR_BaseController>();
         }
 
         /// <summary>
-        /// Controllers are looked up in the scene, so one whose device could not be reached is
-        /// still found. Returns null when the scene has none of that type.
+        /// Returns null when the scene has no controller of that type.
         /// </summary>
         public static MotionVR_BaseController GetController(PlatformType type)
         {
-            foreach (MotionVR_BaseController controller in FindObjectsOfType<MotionVR_BaseController>())
+            foreach (MotionVR_BaseController controller in instance.controllers)
             {
                 if (controller.platformType == type)
                     return controller;
