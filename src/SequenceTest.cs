@@ -258,11 +258,11 @@ public class SequenceTest : MonoBehaviour
             {
                 if(bestIndex == 1)
                 {
-                    bestIndex = 4;
+                    bestIndex = DataManager.instance.nbEssais + 1;
                 }
-                // Left wraps backwards: bestIndex is 1-based, so bestIndex 1 becomes 4 and with
-                // three trials (4 - 2) % 3 = 2 selects the third trial. For bestIndex 2 it gives
-                // 0, and for 3 it gives 1.
+                // Left wraps backwards: bestIndex is 1-based, so bestIndex 1 becomes the trial
+                // count plus one, and with three trials (4 - 2) % 3 = 2 selects the third trial.
+                // For bestIndex 2 it gives 0, and for 3 it gives 1.
                 chooseBest((bestIndex - 2) % DataManager.instance.nbEssais);
                 
             }

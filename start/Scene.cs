@@ -148,6 +148,8 @@ public static class Scene
         foreach (Slider factor in new[] { operatorPanel.Slider_Global, operatorPanel.Slider_Left, operatorPanel.Slider_Right, operatorPanel.Slider_Front, operatorPanel.Slider_Back })
             factor.maxValue = 100f;
         sliderValue.slider = operatorPanel.Slider_Global;
+        foreach (CommunicationManagerHandler handler in gp.GetComponentsInChildren<CommunicationManagerHandler>(true))
+            handler.CommunicationModules = new List<CommunicationModule> { Module(ghost.ghostText, sequenceTest.tailleInput, sequenceTest.dureeSequence) };
         trialCount.onValueChanged.AddListener(dataManager.reloadParam);
         polaire.choixIndex.onValueChanged.AddListener(i => polaire.display());
         ondelette.choixIndex.onValueChanged.AddListener(i => ondelette.display());
@@ -155,6 +157,27 @@ public static class Scene
 
         root.SetActive(true);
         return root;
+    }
+
+    /// <summary>The module GP selects for this program: the trial count, the height and the sequence length.</summary>
+    static CommunicationModule Module(Text trialCount, InputField height, InputField sequenceLength)
+    {
+        var module = new CommunicationModule("CTSIB");
+        foreach (CommunicationParameter parameter in new[]
+        {
+            Parameter("Nombre d'essais", "Trial count", ParameterUIComponentType.TEXT, new List<Object> { null, trialCount }),
+            Parameter("Taille", "Height", ParameterUIComponentType.INPUTFIELD, new List<Object> { height }),
+            Parameter("Durée de la séquence", "Sequence length", ParameterUIComponentType.INPUTFIELD, new List<Object> { sequenceLength }),
+        })
+            module.Parameters[parameter.Id] = parameter;
+        return module;
+    }
+
+    static CommunicationParameter Parameter(string french, string english, ParameterUIComponentType type, List<Object> control)
+    {
+        return new CommunicationParameter(new DictionaryStringString { { "French", french }, { "English", english } },
+            ParameterStatusType.UI_COMPONENT, type, null, null, string.Empty, string.Empty, control, null, true,
+            AParameter.Type.INPARAMETER | AParameter.Type.OUTPARAMETER, string.Empty, string.Empty, false, 0, 0);
     }
 
     static T Add<T>(string name, Transform parent) where T : Component
