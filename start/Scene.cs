@@ -58,7 +58,6 @@ public static class Scene
         controller.plateformFactors = platform.gameObject.AddComponent<P5MP_Factors>();
         controller.plateformFlexibleMode = controller.specialPlateformFlexibleMode = platform.gameObject.AddComponent<P5MP_FlexibleMode>();
         controller.PowerCap = 50;
-        platform.trackedObject = resetView.transform;
 
         var feedBack = Add<FeedBack>("FeedBack", t);
         var operatorPanel = Add<PS_2RM_150_UIManager>("PS_2RM_150_UIManager", t);
@@ -100,7 +99,6 @@ public static class Scene
         dataManager.BytesData = new Text[18];
         operatorPanel.targetPlatformType = MotionPlatform_Manager.PlatformType.P5MP;
         operatorPanel.Toggles_PlatformPositionControl = new Toggle[3];
-        ghost.deltaIndex = 1;
         strategy.listStrats1 = new List<Text>(new Text[6]);
         strategy.listStrats2 = new List<Text>(new Text[6]);
         strategy.listStrats3 = new List<Text>(new Text[6]);
@@ -148,6 +146,7 @@ public static class Scene
         foreach (Slider factor in new[] { operatorPanel.Slider_Global, operatorPanel.Slider_Left, operatorPanel.Slider_Right, operatorPanel.Slider_Front, operatorPanel.Slider_Back })
             factor.maxValue = 100f;
         sliderValue.slider = operatorPanel.Slider_Global;
+        platform.trackedObject = sequenceTest.cabine.transform;
         foreach (CommunicationManagerHandler handler in gp.GetComponentsInChildren<CommunicationManagerHandler>(true))
             handler.CommunicationModules = new List<CommunicationModule> { Module(ghost.ghostText, sequenceTest.tailleInput, sequenceTest.dureeSequence) };
         trialCount.onValueChanged.AddListener(dataManager.reloadParam);
@@ -184,7 +183,7 @@ public static class Scene
     {
         var go = new GameObject(name);
         go.transform.SetParent(parent, false);
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
+        return go.AddComponent<T>();
     }
 
     /// <summary>A sensor graph with the children it looks up: a value Text holding the line.</summary>

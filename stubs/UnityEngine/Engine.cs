@@ -330,7 +330,7 @@ namespace UnityEngine
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
-    /// <summary>The log goes to the console.</summary>
+    /// <summary>The log goes to the console's error stream, apart from what the screen shows.</summary>
     public static class Debug
     {
         static readonly object gate = new object();
@@ -339,7 +339,7 @@ namespace UnityEngine
         {
             string text = message == null ? "Null" : message.ToString();
             lock (gate)
-                System.Console.Out.WriteLine(type == LogType.Log ? text : type + ": " + text);
+                System.Console.Error.WriteLine(type == LogType.Log ? text : type + ": " + text);
             Application.Notify(text, type);
         }
 
