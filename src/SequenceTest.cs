@@ -466,9 +466,10 @@ public class SequenceTest : MonoBehaviour
     public IEnumerator GetReadyForNextSequence(int index, int essai)
     {
         
-        // start is set only for the very first trial or for a rerun. Update checks it together
-        // with fini to block a second launch from the joystick.
-        if( (index == 1 && essai == 1) || recommencer)
+        // start is set for the very first trial, for a rerun and in random order (whose first
+        // trial may be any sequence). Update checks it together with fini to block a second
+        // launch from the joystick.
+        if( (index == 1 && essai == 1) || recommencer || rand)
         {
             start = true;
         }

@@ -1,0 +1,265 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>Traces and image computations for the chart tests.</summary>
+static class Charts
+{
+    /// <summary>
+    /// Sixty points around (x, y), stepping right, up, left, down in turn: the first four at
+    /// distance far, the others at near. Exact binary fractions, so the mean is exactly (x, y).
+    /// atCentre puts one more point, (x, y) itself, first.
+    /// </summary>
+    public static List<Vector2> Cross(float x, float y, float far, float near, bool atCentre = false)
+    {
+        var steps = new[] { new Vector2(1, 0), new Vector2(0, 1), new Vector2(-1, 0), new Vector2(0, -1) };
+        var trace = new List<Vector2>();
+        if (atCentre) trace.Add(new Vector2(x, y));
+        for (int i = 0; i < 60; i++) trace.Add(new Vector2(x, y) + (i < 4 ? far : near) * steps[i % 4]);
+        return trace;
+    }
+
+    /// <summary>
+    /// Computes sequence n's images as SequenceTest does (a rerun: the special scaling) and runs
+    /// until Threads stored them; fails on the thread's own error log.
+    /// </summary>
+    public static void Draw(int n, bool special = false)
+    {
+        string bug = null;
+        Application.LogCallback log = (text, stack, type) => { if (text.StartsWith("Bug du thread")) bug = text; };
+        Application.logMessageReceived += log;
+        try
+        {
+            if (special) Threads.instance.startSpecialCalcThread(n);
+            else Threads.instance.startCalcThread(n);
+            Threads.instance.startDrawThread();
+            Play.Until(() => bug != null || (Threads.instance.PolalreadyDrawn[n - 1] && Threads.instance.OndalreadyDrawn[n - 1]));
+        }
+        finally { Application.logMessageReceived -= log; }
+        Assert.Null(bug);
+    }
+
+    /// <summary>Height of the coloured bar of a polar image's column (its non-white pixels).</summary>
+    public static int Bar(Texture2D image, int column)
+    {
+        return Enumerable.Range(0, image.height).Count(j => image.GetPixel(column, j) != Color.white);
+    }
+}
+
+/// <summary>Issue 5: polar and wavelet images, stabilogram, strategy, COG, ellipses; job 7: saving.</summary>
+public class ChartsTests
+{
+    [Fact]
+    public void ChartsPolarAndWaveletImagesOfASequence()
+    {
+        Play.Start();
+        DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f));
+        Charts.Draw(1);
+
+        var threads = Threads.instance;
+        foreach (bool[] flags in new[] { threads.finThreadsPolaire, threads.finThreadsOndelette1, threads.finThreadsOndelette2, threads.PolalreadyDrawn, threads.OndalreadyDrawn })
+            Assert.Equal(new[] { true, false, false, false, false, false }, flags);
+        Texture2D polar = DataManager.instance.getImagePolaire(1);
+        foreach (Texture2D image in new[] { polar, DataManager.instance.getImageOndelette(1, true), DataManager.instance.getImageOndelette(1, false) })
+            Assert.Equal(new[] { 500, 500 }, new[] { image.width, image.height });
+        // Column 0 is the first point, the farthest, at angle 0: distances scale from [near, far]
+        // to [0, 0.8] of the height, so a green bar of 0.8 x 500 = 400 rows.
+        Assert.InRange(Charts.Bar(polar, 0), 399, 400);
+        Assert.Equal(new Color(0, 1, 0, 1), polar.GetPixel(0, 0));
+
+        // Shown per sequence (the dropdown's sequence 1).
+        Play.Command("click Polaire.display");
+        Play.Command("click Ondelette.display");
+        Assert.Contains("image 500x500", Play.Show("Polaire.image"));
+        Assert.Contains("image 500x500", Play.Show("Ondelette.image"));
+
+        // Saving waits for all six sequences: nothing is written yet.
+        string folder = Directory.CreateDirectory(Path.Combine(Play.Folder, "images")).FullName;
+        DataManager.instance.StartCoroutine(DataManager.instance.SaveAllTextureToFile(folder));
+        Play.Frames(20);
+        Assert.Empty(Directory.GetFiles(folder));
+    }
+
+    [Fact]
+    public void ChartsRerunScalesByTheLargestDistanceOfAllSequences()
+    {
+        Play.Start();
+        DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.5f, 0.25f));
+        DataManager.instance.setGoodData(2, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f));
+        Charts.Draw(1);
+        Charts.Draw(2);
+        // Own scaling: [0.125, 0.25] to [0, 0.8], the first column 400 rows high.
+        Assert.InRange(Charts.Bar(DataManager.instance.getImagePolaire(2), 0), 399, 400);
+
+        // Rerun of sequence 2, as SequenceTest.SpecialInitialize and checkFirst do: the top is
+        // now maxAbsolu, sequence 1's 0.5 (over sqrt 2 as all distances), so
+        // (0.25 - 0.125) / (0.5 - 0.125) x 0.8 x 500 = 133 rows.
+        Threads.instance.SpecialReset(1);
+        Charts.Draw(2, special: true);
+        Assert.InRange(Charts.Bar(DataManager.instance.getImagePolaire(2), 0), 133, 134);
+    }
+
+    [Fact]
+    public void ChartsStabilogramScaleFromTheChosenTrace()
+    {
+        Play.Start();
+        Play.Command("set SequenceTest.dureeSequence 30");
+        Play.Frames(2);
+        DataManager.instance.setGoodData(3, new List<Vector2> { new Vector2(0.4f, 0.2f), new Vector2(0.9f, 0.5f), new Vector2(0.1f, 0.7f) });
+        Play.Command("set StatoStabilo.choixIndex 2");
+
+        // y from 0.2 to 0.7, x from 0.1 to 0.9; time in twentieths of 30 s.
+        var expected = new Dictionary<string, string>
+        {
+            { "max_stab7", "0.7000" }, { "med_stab7", "0.4500" }, { "min_stab7", "0.2000" },
+            { "max_stab8", "0.9000" }, { "med_stab8", "0.5000" }, { "min_stab8", "0.1000" },
+            { "un_vingtieme3", "1.5" }, { "dix_vingtieme3", "15" }, { "vingt_vingtieme3", "30" },
+        };
+        foreach (var label in expected) Assert.Equal(label.Value, Play.Text("DataManager." + label.Key));
+    }
+
+    [Fact]
+    public void ChartsStrategyIsTheMeanSpeedOfEachTrial()
+    {
+        Play.Start();
+        Play.Command("set TrialCount 1");
+        Play.Command("set SequenceTest.dureeSequence 2");
+        Play.Frames(2);
+        // Path length without the last step (as LongQuad): 0.3-0.4-0.5 triangle then 0.4 up, 0.9
+        // over 2 s = 45 %/s; 0.257 over 2 s = 12.85, rounded 13; sequence 6 trial 2: 4 x 0.25 = 1,
+        // 50 %/s. Trial 3 is not run, so its text stays.
+        DataManager.instance.setRawData(1, 1, new List<Vector2> { new Vector2(0.1f, 0.1f), new Vector2(0.4f, 0.5f), new Vector2(0.4f, 0.9f), new Vector2(0, 0) });
+        DataManager.instance.setRawData(1, 2, new List<Vector2> { new Vector2(0.2f, 0.2f), new Vector2(0.2f, 0.457f), new Vector2(0.9f, 0.9f) });
+        DataManager.instance.setRawData(6, 2, Enumerable.Range(0, 6).Select(i => new Vector2(0.25f * (i % 2), 0.5f)).ToList());
+        StrategyAnalysis.instance.listStrats3[0].text = "-";
+        StrategyAnalysis.instance.calcMovementStrategy();
+
+        string Strat(int trial, int sequence) { return Play.Text("StrategyAnalysis.listStrats" + trial + "[" + (sequence - 1) + "]"); }
+        Assert.Equal(new[] { "45", "13", "0", "0", "50", "-" }, new[] { Strat(1, 1), Strat(2, 1), Strat(1, 6), Strat(2, 5), Strat(2, 6), Strat(3, 1) });
+    }
+
+    [Fact]
+    public void ChartsTimerTextInBothLanguages()
+    {
+        Play.Start();
+        try
+        {
+            LocalizationManager.CurrentLanguage = "French";
+            Play.Launch(trials: 1, seconds: 5);
+            Play.Seconds(3.5f);
+            Assert.True(SequenceTest.instance.testOn);
+            Assert.Equal("Temps Restant = ", Play.Text("SequenceTest.timer"));
+            LocalizationManager.CurrentLanguage = "English";
+            Play.Frames(2);
+            Assert.Equal("Remaining Time = ", Play.Text("SequenceTest.timer"));
+        }
+        finally { LocalizationManager.CurrentLanguage = "English"; }
+    }
+
+    /// <summary>
+    /// A finished test (1 trial, 1 s sequences) of a patient of 70 kg, 14 kg on each front cell of
+    /// the right plate, 7 kg on the others; one reading in three moves 0.7 kg from the rear to the
+    /// front of the right plate. Then the charts are saved (job 7).
+    /// </summary>
+    [Fact]
+    public void ChartsFinishedTestShowsEllipsesAndCOGAndSavesEveryChart()
+    {
+        string row = Play.Row(7, 7, 7, 7, 14, 14, 7, 7);
+        Play.Start(plates: new[] { row, row, Play.Row(7, 7, 7, 7, 14.7f, 14, 6.3f, 7) });
+        Play.Launch(trials: 1, seconds: 1);
+        for (int i = 0; i < 6; i++) Play.AtPopup("space");
+        Assert.True(SequenceTest.instance.fini);
+
+        Assert.NotEmpty(DataManager.instance.Elr1.Points);
+        Assert.True(DataManager.instance.Elr1.gameObject.activeSelf);
+        // Mean centre of pressure (the smoothing leaves a ripple below 0.001): y = (42 - 28 + 1.4 / 3)
+        // / 70; x = (-14 + 21 + (21 - 14) / 13) / 70, the inner cells at 5 / 65 of the half-width;
+        // as anchors 0.5 + half of each.
+        var start = new Vector2(0.5f + 0.05f * 14f / 13f, 0.6f + 0.01f / 3f);
+        RectTransform[] markers = COGalignment.instance.markers;
+        for (int i = 0; i < markers.Length; i++)
+        {
+            Assert.Equal(i < 6, markers[i].gameObject.activeSelf);
+            if (i < 6) Assert.True(Vector2.Distance(start, markers[i].anchorMin) < 1e-3f, "marker " + i + " at " + markers[i].anchorMin);
+        }
+
+        Play.Until(() => Threads.instance.PolalreadyDrawn.All(d => d) && Threads.instance.OndalreadyDrawn.All(d => d));
+        Play.Seconds(1);
+        Assert.Contains("image 1024x1024", Play.Show("StatoStabilo.image"));
+
+        // The folder dialog reads the next console line: empty cancels.
+        ConsoleInput.Type("");
+        Play.Command("click SaveImage.saveAll");
+        Play.Frames(40);
+        Assert.Empty(Directory.GetFiles(Play.Folder, "*.png", SearchOption.AllDirectories));
+
+        string folder = Directory.CreateDirectory(Path.Combine(Play.Folder, "charts")).FullName;
+        ConsoleInput.Type(folder);
+        Play.Command("click SaveImage.saveAll");
+        Play.Frames(40);
+        var expected = new List<string> { "SOT.png", "Essais.png", "Strat.png", "COG.png" };
+        for (int n = 1; n <= 6; n++)
+            expected.AddRange(new[] { "Polaire_" + n, "Ondelette_1_" + n, "Ondelette_2_" + n, "Stato_" + n }.Select(f => f + ".png"));
+        string[] files = Directory.GetFiles(folder);
+        Assert.Equal(expected.OrderBy(f => f), files.Select(Path.GetFileName).OrderBy(f => f));
+        foreach (string file in files)
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(file).Take(4));
+    }
+}
+
+/// <summary>Issue 8: the slips of the confidence ellipse and the polar image.</summary>
+public class SlipsTests
+{
+    static EllipseDeConfiance Ellipse() { return SequenceTest.instance.GetComponent<EllipseDeConfiance>(); }
+
+    [Fact]
+    public void SlipsEllipseCentreOfTheSecondSequence()
+    {
+        Play.Start();
+        DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f));
+        DataManager.instance.setGoodData(2, new List<Vector2> { new Vector2(0.25f, 0.5f), new Vector2(0.5f, 0.75f), new Vector2(0.75f, 1f), new Vector2(1f, 0.25f) });
+        Ellipse().CalcAllAndDraw(1);
+        Ellipse().CalcAllAndDraw(2);
+        // As Somme, CalcMeans leaves the last point out and divides by N: 1.5 / 4 and 2.25 / 4.
+        Assert.Equal(0.375f, Ellipse().Xmean);
+        Assert.Equal(0.5625f, Ellipse().Ymean);
+    }
+
+    [Fact]
+    public void SlipsEllipseOfAOnePointTraceBailsOut()
+    {
+        Play.Start();
+        DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f));
+        DataManager.instance.setGoodData(2, new List<Vector2> { new Vector2(0.5f, 0.5f) });
+        Ellipse().CalcAllAndDraw(1);
+        Ellipse().CalcAllAndDraw(2);
+        Assert.NotEmpty(DataManager.instance.Elr1.Points);
+        Assert.Empty(DataManager.instance.Elr2.Points);
+        Assert.Empty(DataManager.instance.getEllipseDeConfiance(1));
+    }
+
+    [Fact]
+    public void SlipsPolarCentreOfTheSecondSequence()
+    {
+        Play.Start();
+        DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f));
+        DataManager.instance.setGoodData(2, Charts.Cross(0.25f, 0.75f, 0.25f, 0.125f));
+        Charts.Draw(1);
+        Charts.Draw(2);
+        Assert.Equal(0.25f, SequenceTest.instance.pol.Xmean);
+        Assert.Equal(0.75f, SequenceTest.instance.pol.Ymean);
+    }
+
+    [Fact]
+    public void SlipsPolarImageOfATraceStartingAtItsCentre()
+    {
+        Play.Start();
+        DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f, atCentre: true));
+        Charts.Draw(1);
+        Assert.NotNull(DataManager.instance.getImagePolaire(1));
+    }
+}
