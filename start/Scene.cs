@@ -26,6 +26,7 @@ public static class Scene
         Transform t = root.transform;
 
         Add<BuildSelector>("BuildSelector", t).modeCasque = headset;
+        Add<Language>("Language", t);
         Add<KFORCE_Manager>("KFORCE_Manager", t);
 
         var trialCount = Add<Dropdown>("TrialCount", t);
@@ -62,7 +63,6 @@ public static class Scene
         var feedBack = Add<FeedBack>("FeedBack", t);
         var operatorPanel = Add<PS_2RM_150_UIManager>("PS_2RM_150_UIManager", t);
         Add<MotionPlatform_AxisFeedBack>("MotionPlatform_AxisFeedBack", t);
-        Add<Language>("Language", t);
         Add<Dropdown>("SetLanguageDropdown", t).gameObject.AddComponent<SetLanguageDropdown>();
         Add<SetLanguage>("SetLanguage", t)._Language = "French";
         var ghost = Add<TrialCountFromGhost>("TrialCountFromGhost", t);

@@ -55,15 +55,21 @@ namespace UnityEngine
 
         byte[] Encode(bool png)
         {
-            using (var image = new Image<Rgba32>(width, height))
+            // Image rows go from the top.
+            byte[] rgba = new byte[width * height * 4];
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    Color c = GetPixel(x, height - 1 - y);
+                    int i = (y * width + x) * 4;
+                    rgba[i] = ColorUtility.Byte(c.r);
+                    rgba[i + 1] = ColorUtility.Byte(c.g);
+                    rgba[i + 2] = ColorUtility.Byte(c.b);
+                    rgba[i + 3] = ColorUtility.Byte(c.a);
+                }
+            using (var image = Image.LoadPixelData<Rgba32>(rgba, width, height))
             using (var stream = new MemoryStream())
             {
-                for (int y = 0; y < height; y++)
-                    for (int x = 0; x < width; x++)
-                    {
-                        Color c = GetPixel(x, height - 1 - y);
-                        image[x, y] = new Rgba32(ColorUtility.Byte(c.r), ColorUtility.Byte(c.g), ColorUtility.Byte(c.b), ColorUtility.Byte(c.a));
-                    }
                 if (png) image.SaveAsPng(stream); else image.SaveAsJpeg(stream);
                 return stream.ToArray();
             }
