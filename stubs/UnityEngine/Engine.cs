@@ -270,20 +270,12 @@ namespace UnityEngine
     public static class Time
     {
         public static float fixedDeltaTime = 0.02f;
-        public static float timeScale = 1f;
 
         public static float deltaTime { get { return Engine.inFixedUpdate ? fixedDeltaTime : Engine.deltaTime; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float time { get { return Engine.inFixedUpdate ? Engine.fixedTime : Engine.time; } }
         public static float realtimeSinceStartup { get { return Engine.RealTime; } }
-        public static int frameCount { get { return Engine.frameCount; } }
     }
 
-    public enum KeyCode
-    {
-        None, Space, Return, Escape, UpArrow, DownArrow, RightArrow, LeftArrow, LeftAlt, AltGr, S,
-        JoystickButton0, JoystickButton1, JoystickButton3, JoystickButton4, JoystickButton5, JoystickButton7
-    }
+    public enum KeyCode { None, LeftAlt, AltGr, S }
 
     /// <summary>Keys come from the console: a key pressed there is down during the next frame.</summary>
     public static class Input
@@ -309,22 +301,10 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return down.Contains(name); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key.ToString()) || down.Contains(UnityName(key)); }
         public static bool GetKey(string name) { return GetKeyDown(name); }
-        public static bool GetKey(KeyCode key) { return GetKeyDown(key); }
 
         static string UnityName(KeyCode key)
         {
-            switch (key)
-            {
-                case KeyCode.UpArrow: return "up";
-                case KeyCode.DownArrow: return "down";
-                case KeyCode.LeftArrow: return "left";
-                case KeyCode.RightArrow: return "right";
-                case KeyCode.LeftAlt: return "left alt";
-                case KeyCode.AltGr: return "alt gr";
-                default:
-                    string name = key.ToString();
-                    return name.StartsWith("JoystickButton") ? "joystick button " + name.Substring(14) : name.ToLowerInvariant();
-            }
+            return key == KeyCode.LeftAlt ? "left alt" : key == KeyCode.AltGr ? "alt gr" : key.ToString().ToLowerInvariant();
         }
     }
 
@@ -344,7 +324,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
         public static void LogError(object message, Object context) { Write(LogType.Error, message); }
@@ -363,8 +342,6 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         internal static void Notify(string text, LogType type) { logMessageReceived?.Invoke(text, string.Empty, type); }
-
-        public static bool isPlaying { get { return true; } }
 
         /// <summary>The Data folder under the current directory.</summary>
         public static string dataPath

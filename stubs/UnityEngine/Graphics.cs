@@ -7,7 +7,7 @@ using SixLabors.ImageSharp.PixelFormats;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3 }
 
     public class Texture : Object
     {
@@ -110,9 +110,7 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
-        /// <summary>No sound here: the source only counts as playing.</summary>
-        public void Play() { isPlaying = true; }
+        /// <summary>There is no sound here.</summary>
+        public void Play() { }
     }
 }

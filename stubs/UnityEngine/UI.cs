@@ -15,7 +15,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
     }
 
@@ -25,7 +24,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0); }
     }
 }
@@ -58,7 +56,7 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
+        public Color normalColor;
     }
 
     public class Selectable : MonoBehaviour
@@ -66,13 +64,12 @@ namespace UnityEngine.UI
         Image _image;
 
         public bool interactable = true;
-        public ColorBlock colors = new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, disabledColor = Color.white };
+        public ColorBlock colors = new ColorBlock { normalColor = Color.white };
 
         /// <summary>The control's graphic: its Image, as a default control has one.</summary>
         public Image image
         {
             get { return _image ? _image : (_image = GetComponent<Image>() ?? gameObject.AddComponent<Image>()); }
-            set { _image = value; }
         }
     }
 
@@ -131,16 +128,9 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        public class ScrollEvent : UnityEvent<float> { }
-
         float _value;
-        public ScrollEvent onValueChanged = new ScrollEvent();
 
-        public float value
-        {
-            get { return _value; }
-            set { float v = Mathf.Clamp01(value); if (v == _value) return; _value = v; onValueChanged.Invoke(v); }
-        }
+        public float value { get { return _value; } set { _value = Mathf.Clamp01(value); } }
     }
 
     public class Dropdown : Selectable
@@ -182,17 +172,10 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
-
         string _text = string.Empty;
         public bool readOnly;
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
 
-        public string text
-        {
-            get { return _text; }
-            set { value = value ?? string.Empty; if (value == _text) return; _text = value; onValueChanged.Invoke(value); }
-        }
+        public string text { get { return _text; } set { _text = value ?? string.Empty; } }
     }
 
     public class RectOffset
