@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using I2.Loc;
 using LorreNix.KFORCEPackage;
@@ -97,7 +96,6 @@ public static class Scene
         sot.scrollbarNorme = new GameObject[23];
         sot.scrollbarNorme_screen = new GameObject[23];
         dataManager.BytesData = new Text[18];
-        operatorPanel.targetPlatformType = MotionPlatform_Manager.PlatformType.P5MP;
         operatorPanel.Toggles_PlatformPositionControl = new Toggle[3];
         strategy.listStrats1 = new List<Text>(new Text[6]);
         strategy.listStrats2 = new List<Text>(new Text[6]);

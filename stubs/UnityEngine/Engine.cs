@@ -30,8 +30,6 @@ namespace UnityEngine.StandIn
         /// <summary>True once the program has quit (a quit that no OnApplicationQuit cancelled).</summary>
         public static bool HasQuit { get; private set; }
 
-        public static int FrameCount { get { return frameCount; } }
-
         /// <summary>Clears the scene, the clocks, input and quitting. simulatedFrameTime 0 = real time.</summary>
         public static void Reset(float simulatedFrameTime = 0f)
         {
@@ -110,8 +108,6 @@ namespace UnityEngine.StandIn
             foreach (MonoBehaviour b in Running())
                 if (b.started) Send(b, "Update");
             Resume(false);
-            foreach (MonoBehaviour b in Running())
-                Send(b, "LateUpdate");
             Resume(true);
             Input.EndFrame();
 
@@ -269,7 +265,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float fixedDeltaTime = 0.02f;
+        public const float fixedDeltaTime = 0.02f;
 
         public static float deltaTime { get { return Engine.inFixedUpdate ? fixedDeltaTime : Engine.deltaTime; } }
         public static float realtimeSinceStartup { get { return Engine.RealTime; } }
