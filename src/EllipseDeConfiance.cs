@@ -179,7 +179,7 @@ public class EllipseDeConfiance : MonoBehaviour
     {
         Xmean = 0;
         Ymean = 0;
-        for (int i = 0; i < N - 1; i++)
+        for (int i = 0; i < N; i++)
         {
             Xmean += X[i];
             Ymean += Y[i];
@@ -211,6 +211,7 @@ public class EllipseDeConfiance : MonoBehaviour
         if (covariance == 0)
         {
             pente = 0;
+            apa = -1000000;
         }
         else
         {
@@ -274,8 +275,8 @@ public class EllipseDeConfiance : MonoBehaviour
     {
         // Abs keeps the variances non-negative so that the square roots in CalcLongueursAxes never
         // return NaN.
-        varianceGrandAxe = Mathf.Abs((pente * pente * varianceX - 2 * pente * covariance * varianceY) / (pente * pente + 1));
-        variancePetitAxe = Mathf.Abs((apa * apa * varianceX - 2 * apa * covariance * varianceY) / (apa * apa + 1));
+        varianceGrandAxe = Mathf.Abs((pente * pente * varianceX - 2 * pente * covariance + varianceY) / (pente * pente + 1));
+        variancePetitAxe = Mathf.Abs((apa * apa * varianceX - 2 * apa * covariance + varianceY) / (apa * apa + 1));
     }
 
     /// <summary>
@@ -325,7 +326,7 @@ public class EllipseDeConfiance : MonoBehaviour
         if (list != null)
         {
             float somme = 0;
-            for (int i = 0; i < list.Count - 1; i++)
+            for (int i = 0; i < list.Count; i++)
             {
                 somme += list[i];
             }
@@ -345,7 +346,7 @@ public class EllipseDeConfiance : MonoBehaviour
         if (list != null)
         {
             float somme = 0;
-            for (int i = 0; i < list.Count - 1; i++)
+            for (int i = 0; i < list.Count; i++)
             {
                 somme += (list[i] * list[i]);
             }
@@ -366,7 +367,7 @@ public class EllipseDeConfiance : MonoBehaviour
         float somme = 0;
         if (list != null)
         {
-            for (int i = 0; i < list.Count - 1; i++)
+            for (int i = 0; i < list.Count; i++)
             {
                 somme += (list[i] * list2[i]);
             }

@@ -224,9 +224,64 @@ public class SlipsTests
         DataManager.instance.setGoodData(2, new List<Vector2> { new Vector2(0.25f, 0.5f), new Vector2(0.5f, 0.75f), new Vector2(0.75f, 1f), new Vector2(1f, 0.25f) });
         Ellipse().CalcAllAndDraw(1);
         Ellipse().CalcAllAndDraw(2);
-        // As Somme, CalcMeans leaves the last point out and divides by N: 1.5 / 4 and 2.25 / 4.
-        Assert.Equal(0.375f, Ellipse().Xmean);
-        Assert.Equal(0.5625f, Ellipse().Ymean);
+        Assert.Equal(0.625f, Ellipse().Xmean);
+        Assert.Equal(0.625f, Ellipse().Ymean);
+    }
+
+    /// <summary>
+    /// Sequence n's drawn ellipse against its trace: the centre is the mean, the axes are
+    /// sqrt(4.6 x) the eigenvalues of the trace's covariance matrix (the points are drawn from
+    /// t = 0 in steps of 0.01 pi: point 0 ends the long axis, point 50 the short one, point 100
+    /// the other end of the long one). Returns the long axis.
+    /// </summary>
+    static double CheckEllipse(int n)
+    {
+        List<Vector2> trace = DataManager.instance.getGoodData(n), ellipse = DataManager.instance.getEllipseDeConfiance(n - 1);
+        int count = trace.Count;
+        double mx = trace.Average(p => p.x), my = trace.Average(p => p.y);
+        double vx = trace.Sum(p => (p.x - mx) * (p.x - mx)) / (count - 1), vy = trace.Sum(p => (p.y - my) * (p.y - my)) / (count - 1);
+        double cov = trace.Sum(p => (p.x - mx) * (p.y - my)) / (count - 1);
+        double root = System.Math.Sqrt((vx - vy) * (vx - vy) / 4 + cov * cov);
+        double longAxis = System.Math.Sqrt(4.6 * ((vx + vy) / 2 + root)), shortAxis = System.Math.Sqrt(4.6 * ((vx + vy) / 2 - root));
+
+        Vector2 centre = (ellipse[0] + ellipse[100]) / 2;
+        Assert.Equal(mx, centre.x, 1e-4);
+        Assert.Equal(my, centre.y, 1e-4);
+        Assert.Equal(longAxis, 2 * Vector2.Distance(ellipse[0], centre), 1e-4);
+        Assert.Equal(shortAxis, 2 * Vector2.Distance(ellipse[50], centre), 1e-4);
+        return longAxis;
+    }
+
+    /// <summary>
+    /// Issue 11: a test (1 trial, 1 s sequences) swaying in a tilted cloud, 3.5 kg from the left
+    /// plate's rear-left cell to the right plate's front-right one and 1.75 kg between the front
+    /// and rear cells, at two other rates; then sequence 1's trace with x still and y a sine, and
+    /// that trace twice as wide.
+    /// </summary>
+    [Fact]
+    public void SlipsEllipseAxesFromTheTraceCovariance()
+    {
+        var rows = Enumerable.Range(0, 120).Select(i =>
+        {
+            float d = 3.5f * Mathf.Sin(i * 0.3f), f = 1.75f * Mathf.Sin(i * 0.7f);
+            return Play.Row(8.75f + f, 8.75f + f, 8.75f - d - f, 8.75f - f, 8.75f + f, 8.75f + d + f, 8.75f - f, 8.75f - f);
+        }).ToArray();
+        Play.Start(plates: rows);
+        Play.Launch(trials: 1, seconds: 1);
+        for (int i = 0; i < 6; i++) Play.AtPopup("space");
+        Assert.True(SequenceTest.instance.fini);
+        for (int n = 1; n <= 6; n++) Assert.True(CheckEllipse(n) > 0.01, "sequence " + n);
+
+        DataManager.instance.setGoodData(1, Enumerable.Range(0, 60).Select(i => new Vector2(0.5f, 0.5f + 0.05f * Mathf.Sin(i * 0.3f))).ToList());
+        Ellipse().CalcAllAndDraw(1);
+        CheckEllipse(1);
+
+        List<Vector2> trace = DataManager.instance.getGoodData(2);
+        Vector2 mean = new Vector2(trace.Average(p => p.x), trace.Average(p => p.y));
+        double width = CheckEllipse(2);
+        DataManager.instance.setGoodData(2, trace.Select(p => mean + 2 * (p - mean)).ToList());
+        Ellipse().CalcAllAndDraw(2);
+        Assert.Equal(2 * width, CheckEllipse(2), 1e-4);
     }
 
     [Fact]
