@@ -151,6 +151,12 @@ public static class Scene
         polaire.choixIndex.onValueChanged.AddListener(i => polaire.display());
         ondelette.choixIndex.onValueChanged.AddListener(i => ondelette.display());
         statoStabilo.choixIndex.onValueChanged.AddListener(i => statoStabilo.changeStato());
+        operatorPanel.Toggle_ManualMode.onValueChanged.AddListener(operatorPanel.SetManualMode);
+        operatorPanel.Toggle_FlexibleMode.onValueChanged.AddListener(operatorPanel.SetFlexibleMode);
+        operatorPanel.Toggle_FlexibleModeSensibility.onValueChanged.AddListener(operatorPanel.SetUsingSensibility);
+        operatorPanel.Toggles_PlatformPositionControl[0].onValueChanged.AddListener(operatorPanel.ParkIt);
+        operatorPanel.Toggles_PlatformPositionControl[1].onValueChanged.AddListener(operatorPanel.CenterIt);
+        operatorPanel.Toggles_PlatformPositionControl[2].onValueChanged.AddListener(operatorPanel.RestoreIt);
 
         root.SetActive(true);
         return root;

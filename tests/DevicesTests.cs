@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -208,6 +209,35 @@ public class MotionPlatformTests
         Assert.Equal(0.5f, Devices.Current().pitch, 5);
         Assert.Equal(-0.4f, Devices.Current().roll, 5);
         Assert.Equal(0.5f, Devices.Current().up, 5);
+    }
+
+    /// <summary>Issue 12: the operator panel's toggles, ticked on the console, reach the controller.</summary>
+    [Fact]
+    public void PanelTogglesTurnTheModesOnAndOffAndTheCentreToggleCentres()
+    {
+        Play.Start();
+        MotionVR_BaseController controller = MotionPlatform_Manager.GetActiveController();
+        MotionPlatform_FlexibleMode flexible = controller.plateformFlexibleMode;
+        var modes = new Dictionary<string, System.Func<bool>>
+        {
+            { "Toggle_ManualMode", controller.IsControllerByUser },
+            { "Toggle_FlexibleMode", flexible.IsFlexibleModeActive },
+            { "Toggle_FlexibleModeSensibility", flexible.IsUsingSensibility },
+        };
+        foreach (var mode in modes)
+            foreach (bool on in new[] { true, false })
+            {
+                Play.Command("set PS_2RM_150_UIManager." + mode.Key + " " + on);
+                Play.Frames(2);
+                Assert.Equal(on, mode.Value());
+                Assert.EndsWith(on ? "on" : "off", Play.Show("PS_2RM_150_UIManager." + mode.Key));
+            }
+
+        Toggle park = Object.FindObjectOfType<PS_2RM_150_UIManager>().Toggles_PlatformPositionControl[0];
+        Play.Command("set PS_2RM_150_UIManager.Toggles_PlatformPositionControl[1] true");
+        Play.Frames(1);
+        Assert.True(controller.IsMovedByCoroutine());
+        Assert.False(park.interactable);
     }
 
     [Fact]
