@@ -577,8 +577,10 @@ public class SequenceTest : MonoBehaviour
             for (int j = 0; j < DataManager.instance.getNbEssai(); j++)
             {
                 Done[i][j] = false;
+                DataManager.instance.setChute(i + 1, j + 1, false);
             }
         }
+        resetColor();
 
         Threads.instance.Reset();
 
@@ -1263,6 +1265,8 @@ public class SequenceTest : MonoBehaviour
         PopUp_ChooseBest.SetActive(false);
         PopUp_InterEssai.SetActive(false);
         SetEnvironnement(currentSequence);
+        DataManager.instance.setChute(currentSequence, currentEssai, false);
+        resetColor();
 
         StartCoroutine(GetReadyForNextSequence(currentSequence, currentEssai));
     }
@@ -1273,6 +1277,9 @@ public class SequenceTest : MonoBehaviour
 
         PopUp_ChooseBest.SetActive(false);
         PopUp_InterEssai.SetActive(false);
+        for (int i = 1; i <= DataManager.instance.getNbEssai(); i++)
+            DataManager.instance.setChute(currentSequence, i, false);
+        resetColor();
 
         StartCoroutine(GetReadyForNextSequence(currentSequence, 1));
     }

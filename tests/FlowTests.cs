@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Helpers of the flow tests: recordings and the scene's objects.</summary>
@@ -269,6 +270,58 @@ public class ScoresTests
         Assert.Equal(Color.red, sot.colorSOM.color);
         Assert.Equal(Color.red, sot.colorS[0].color);
         Assert.Equal(Color.green, sot.colorS[6].color);
+    }
+}
+
+/// <summary>Issue 13: a redone trial, a restarted sequence and a new test drop the fall marks.</summary>
+public class FallMarksTests
+{
+    static void Redo()
+    {
+        Play.Command("key AltGr");
+        Play.Frames(2);
+        Assert.Equal(Color.white, Flow.Test.boutonChute.GetComponent<Image>().color);
+    }
+
+    [Fact]
+    public void RedoneTrialAndRestartedSequenceAreScoredFromTheirSway()
+    {
+        Play.Start(plates: Flow.Still());
+        Play.Launch(trials: 2, seconds: 1);
+        // Trial 1: a fall, then redone; trial 2: a fall, then the sequence restarted.
+        Play.AtPopup("LeftAlt");
+        Redo();
+        Play.AtPopup("space");
+        Play.AtPopup("LeftAlt");
+        Redo();
+        Assert.False(Flow.Data.getChute(1, 1) || Flow.Data.getChute(1, 2));
+        Play.AtPopup("space");
+        Play.AtPopup("space");
+        // Sequence 2 trial 1: a fall, kept.
+        Flow.FallAtPopup();
+        for (int i = 0; i < 9; i++) Play.AtPopup("space");
+        Assert.True(Flow.Test.fini);
+
+        Assert.Equal(new[] { "100", "100", "Chute" }, new[] { Play.Text("SOT.E1S1"), Play.Text("SOT.E2S1"), Play.Text("SOT.E1S2") });
+    }
+
+    [Fact]
+    public void NewTestAfterAStopIsScoredFromItsSway()
+    {
+        Play.Start(plates: Flow.Still());
+        Play.Launch(trials: 1, seconds: 1);
+        Flow.FallAtPopup();
+        Flow.UntilRecording();
+        Play.Command("click SequenceTest.buttonStopTest");
+        Play.Frames(2);
+        Assert.Equal(Color.white, Flow.Test.boutonChute.GetComponent<Image>().color);
+
+        Play.Command("key joystick button 0");
+        Play.Frames(2);
+        for (int i = 0; i < 6; i++) Play.AtPopup("space");
+        Assert.True(Flow.Test.fini);
+        foreach (string score in new[] { "SOT.E1S1", "SOT.BestSOM", "SOT.BestVIS", "SOT.BestVEST" })
+            Assert.Equal("100", Play.Text(score));
     }
 }
 
