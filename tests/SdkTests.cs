@@ -240,6 +240,8 @@ public class PlatformFrameTests
         var a = new Prosimu_P5MP_LogicalValues { logicalValue = new[] { 1000, 30000, 500, 0 } };
         var b = new Prosimu_P5MP_LogicalValues { logicalValue = new[] { 30000, 1000, 500, 65535 } };
         Assert.Equal(new[] { 29000, 29000, 0, 65535 }, Prosimu_P5MP_LogicalValues.Distance(a, b).logicalValue);
+        // One argument (issue 20): the absolute values of a difference, not scaled as 0..1 values.
+        Assert.Equal(new[] { 29000, 29000, 0, 65535 }, Prosimu_P5MP_LogicalValues.Distance(a - b).logicalValue);
     }
 
     class Near : IEqualityComparer<float>

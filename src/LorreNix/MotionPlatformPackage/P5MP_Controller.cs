@@ -75,8 +75,10 @@ namespace LorreNix.MotionPlatformPackage
             if (_isActive)
             {
                 // An emergency stop cancels every running movement and clears all movement state
-                // flags before the emergency data is sent, every frame while it lasts.
-                if (_emergencyStop)
+                // flags before the emergency data is sent, every frame while it lasts. During
+                // startup and shutdown it waits, as the platform is held level there already:
+                // cancelling their coroutines would keep the hold on for good or lose the quit.
+                if (_emergencyStop && !_controlledBySystem)
                 {
                     StopAllCoroutines();
                     _isMovedByCoroutine = false;

@@ -93,11 +93,12 @@ public class Prosimu_P5MP_LogicalValues
     }
     public static Prosimu_P5MP_LogicalValues Distance(Prosimu_P5MP_LogicalValues a)
     {
-        return new Prosimu_P5MP_LogicalValues(
-                        new float[4] { Mathf.Abs(a.logicalValue[0]),
-                        Mathf.Abs(a.logicalValue[1]),
-                        Mathf.Abs(a.logicalValue[2]),
-                        Mathf.Abs(a.logicalValue[3])});
+        Prosimu_P5MP_LogicalValues result = new Prosimu_P5MP_LogicalValues();
+        for (int i = 0; i < 4; i++)
+        {
+            result.logicalValue[i] = Mathf.Abs(a.logicalValue[i]);
+        }
+        return result;
     }
 
     /// <summary>

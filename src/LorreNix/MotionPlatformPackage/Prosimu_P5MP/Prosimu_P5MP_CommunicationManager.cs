@@ -235,6 +235,8 @@ namespace LorreNix.MotionPlatformPackage.Prosimu_P5MP
         */
         public bool OpenSerialPort(string COMPortName, int powerCap)
         {
+            if (_serialPort != null)
+                CloseSerialPort();
             _serialPort = new SerialPort(COMPortName);
             _serialPort.BaudRate = 19200;
             _serialPort.DataBits = 8;
@@ -358,6 +360,7 @@ namespace LorreNix.MotionPlatformPackage.Prosimu_P5MP
                 // Throws NullReferenceException before any port is opened; this is caught and
                 // returns false.
                 _serialPort.Close();
+                _isLoaded = false;
                 return true;
             }
             catch (System.Exception e)
