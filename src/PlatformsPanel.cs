@@ -207,11 +207,11 @@ public class PlatformsPanel : MonoBehaviour
             }
         }
             // Store every path of center of mass
-            if ((DataManager.instance) && index != 0 && index < 7 )
+            if ((DataManager.instance) && index != 0 && index < 7 && statoAcquisitionON)
             {
 
-                // This runs every frame while a test is selected, even when acquisition is
-                // stopped, and overwrites the stored trial with copies of the current lists.
+                // This runs every frame while acquisition is on, and overwrites the stored trial
+                // with copies of the current lists.
                 DataManager.instance.setRawData(this.index, this.essai, new List<Vector2>(tableRawData));
             DataManager.instance.setSmoothData(this.index, new List<Vector2>(traceSmooth));
 

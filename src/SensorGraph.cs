@@ -50,6 +50,10 @@ public class SensorGraph : MonoBehaviour
                 // Don't display more points than maxPoints
                 if ((float)i / (float)(maxPoints - 1) <= 1)
                 {
+                    // A change after a flat run also gets the run's last point, so the change is
+                    // drawn as a step and not as a slope from the run's first point.
+                    if (i > 0 && y != prevPoint.y && prevPoint.x != (float)(i - 1) / (float)(maxPoints - 1))
+                        points.Add(new Vector2((float)(i - 1) / (float)(maxPoints - 1), prevPoint.y));
                     // X spreads indices over 0..1; with 200 points, index 199 lands at 1.
                     Vector2 pt = new Vector2((float)i / (float)(maxPoints - 1), y);
                     points.Add(pt);

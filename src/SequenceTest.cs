@@ -566,6 +566,7 @@ public class SequenceTest : MonoBehaviour
     public void Initialize()
     {
         start = false;
+        recommencer = false;
         StartCoroutine(rv.SpecialRecenter(pp.GetAnchorPosition(LorreNix.KFORCEPackage.KFORCE_Manager.Inputs.GetAxis()).x, pp.GetAnchorPosition(LorreNix.KFORCEPackage.KFORCE_Manager.Inputs.GetAxis()).y));
 
         currentSequence = 1;
@@ -856,13 +857,13 @@ public class SequenceTest : MonoBehaviour
         DataManager.instance.setChute(currentSequence, currentEssai, !DataManager.instance.getChute(currentSequence, currentEssai));
         if(DataManager.instance.getChute(currentSequence, currentEssai))
         {
-            // A fall scores the trial as 0. Clearing the mark puts back tmpp, which autoBest sets
-            // only at the end of a sequence.
+            // A fall scores the trial as 0. Clearing the mark scores the trial again from its
+            // recording.
             this.GetComponent<SOT>().equilibrium[currentSequence - 1][currentEssai - 1] = 0;
 
         } else
         {
-            this.GetComponent<SOT>().equilibrium[currentSequence - 1][currentEssai - 1] = tmpp;
+            this.GetComponent<SOT>().CalculateEquilibrium(currentSequence - 1, currentEssai - 1);
         }
 
         if (PopUp_ChooseBest.activeSelf)
@@ -1036,7 +1037,7 @@ public class SequenceTest : MonoBehaviour
 
         
         // tmpp holds the score of the last trial of the sequence, not of the best one.
-        // PatientChute restores it when a fall mark is removed.
+        // PatientChute shows it when a fall mark is removed in the choose-best popup.
         tmpp = listSOT[nbEssai-1];
     }
 

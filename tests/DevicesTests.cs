@@ -68,6 +68,10 @@ public class PlatesTests
         FeedBack feedBack = Object.FindObjectOfType<FeedBack>();
         Assert.Equal(y, feedBack.sensorFront._values.Last(), 4);
         Assert.Equal(x, feedBack.sensorRight._values.Last(), 4);
+        // The step from the prefilled zeros is drawn flat, then up (fails: one slope from the start).
+        Vector2[] line = GameObject.Find("FeedBack.sensorFront.line").GetComponent<UnityEngine.UI.Extensions.UILineRenderer>().Points;
+        for (int i = 1; i < line.Length; i++)
+            Assert.True(line[i].y == line[i - 1].y || line[i].x - line[i - 1].x < 1.5f / 199);
 
         Assert.False(Play.Shown("FeedBack.popUp_KFORCEConnection"));
         Assert.Equal("Reading", Play.Text("FeedBack.Text_Connection"));

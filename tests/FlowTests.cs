@@ -176,6 +176,9 @@ public class FlowOrderTests
 
         Play.Command("set SequenceTest.sequAgain 2");
         Play.Command("click SequenceTest.StartSequenceDropdown");
+        // The pause records nothing: sequence 3's stored trial stays (fails: emptied with the panel's lists).
+        Play.Frames(2);
+        Assert.NotEmpty(Flow.Data.getRawData(3, 1));
         Flow.UntilRecording();
         Assert.Equal(3, Flow.Test.currentSequence);
         Assert.False(Flow.Test.fini);
@@ -183,6 +186,15 @@ public class FlowOrderTests
         Assert.True(Flow.Test.fini);
         Assert.Equal(3, Flow.Test.currentSequence);
         Assert.Equal("100", Play.Text("SOT.TextComposite"));
+
+        // A rerun stopped, then a new test: it goes on after sequence 1 (fails: ended as a rerun).
+        Play.Command("click SequenceTest.StartSequenceDropdown");
+        Flow.UntilRecording();
+        Play.Command("click SequenceTest.buttonStopTest");
+        Play.Command("key joystick button 0");
+        Play.AtPopup("space");
+        Assert.False(Flow.Test.fini);
+        Assert.Equal(2, Flow.Test.currentSequence);
     }
 
     [Fact]
