@@ -345,6 +345,6 @@ public class CommunicationManager : ScriptableObject
     //Deep copy method
     public CommunicationManager Clone()
     {
-        return new CommunicationManager(this);
+        return CreateInstance(this);
     }
 }

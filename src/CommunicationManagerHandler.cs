@@ -39,14 +39,14 @@ public class CommunicationManagerHandler : MonoBehaviour
         CommunicationModule module = CommunicationModules.Find(x => x.Name == selectedModule);
 
         // An unknown or empty selected name falls back to the first module. With no modules at
-        // all, module stays null and the parameter loop below throws.
+        // all, nothing is refreshed.
         if (module == null && CommunicationModules != null && CommunicationModules.Count > 0)
         {
             selectedModule = CommunicationModules[0].Name;
             module = CommunicationModules.Find(x => x.Name == selectedModule);
-            if (module == null)
-                return;
         }
+        if (module == null)
+            return;
 
         if (refreshSelectedModuleName)
         {
@@ -97,10 +97,11 @@ public class CommunicationManagerHandler : MonoBehaviour
                 }
             }
 
-            // Entries are keyed by their "French" name. A parameter with no "French" name is never
-            // added, so every ContainsKey check below skips it.
-            if (value.Name.ContainsKey("French")) 
-                sessionParamManager.ParameterManager.Parameters[pair.Value.Name["French"]] =
+            // Entries are keyed by their "French" name. A parameter with no "French" name is
+            // skipped.
+            if (!value.Name.ContainsKey("French"))
+                continue;
+            sessionParamManager.ParameterManager.Parameters[pair.Value.Name["French"]] =
                 new AParameter(valueName, null, pair.Value.Visibility, pair.Value.ParamType, pair.Value.Suffix, pair.Value.Prefix, pair.Value.IsDirector);
 
             // UIComponents is indexed by component kind, so the list must be long enough for the
@@ -201,7 +202,7 @@ public class CommunicationManagerHandler : MonoBehaviour
                 case ParameterStatusType.MONOBEHAVIOUR:
 
                     // Unlike the UI cases, the result is assigned by key without a ContainsKey
-                    // check, so a missing "French" name throws here.
+                    // check.
                     if (value.ScriptReference)
                     {
                         // A parameterless getter takes precedence over one that takes an int
@@ -298,11 +299,11 @@ public class CommunicationManagerHandler : MonoBehaviour
         {
             foreach (KeyValuePair<string, CommunicationParameter> pair2 in communicationModule.Parameters)
             {
-                if (pair2.Value.Name["French"] != pair1.Value.Name["French"])
-                    continue;
-
                 CommunicationParameter comParam = pair2.Value;
                 if (comParam == null)
+                    continue;
+
+                if (!comParam.Name.ContainsKey("French") || comParam.Name["French"] != pair1.Value.Name["French"])
                     continue;
 
                 switch (comParam.StatusType)

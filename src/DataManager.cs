@@ -1060,7 +1060,10 @@ public class DataManager : MonoBehaviour
             texture.SetPixels(getImagePolaire(index).GetPixels());
         }
         else
+        {
+            Destroy(texture);
             texture = getImageOndelette(index, axe);
+        }
 
 
         // Skips writing when no wavelet image exists for the requested index and axis.
@@ -1075,6 +1078,9 @@ public class DataManager : MonoBehaviour
             // Closing the stream writes the data. The writer wraps the same stream, so it is not
             // closed separately.
             fs.Close();
+            // Only the polar copy is this method's own; the wavelet texture stays stored.
+            if (choix)
+                Destroy(texture);
         }
 
     }
@@ -1109,11 +1115,11 @@ public class DataManager : MonoBehaviour
     {
         if (ReadyToSave())
         {
-            Texture2D texture = new Texture2D(dimensionX, dimensionY);
+            Texture2D texture;
             for (int i = 0; i < nbSequences; i++)
             {
-                // Replaces the texture created above, which is left without a reference. A missing
-                // image for any sequence throws here or in the wavelet steps below.
+                // Points at the stored image. A missing image for any sequence throws here or in
+                // the wavelet steps below.
                 texture = getImagePolaire(i + 1);
                 byte[] bytes = texture.EncodeToPNG();
                 File.WriteAllBytes(path + "/Polaire_" + (i + 1) + ".png", bytes);

@@ -147,6 +147,7 @@ public class SaveImage : MonoBehaviour
             byte[] bytes = image.EncodeToPNG();
             // The file number is id + 1, matching the 1-based sequence number.
             System.IO.File.WriteAllBytes(path + "/Stato_" + (id + 1) + ".png", bytes);
+            Destroy(image);
         }
         else
             DataManager.instance.setStato((id + 1), image);
@@ -264,6 +265,7 @@ public class SaveImage : MonoBehaviour
             // On export this image is only written to file; DataManager.Strat is not updated.
             byte[] bytes = image.EncodeToPNG();
             System.IO.File.WriteAllBytes(path + "/Strat.png", bytes);
+            Destroy(image);
         }
         else
         {
@@ -305,6 +307,7 @@ public class SaveImage : MonoBehaviour
             // On export this image is only written to file; DataManager.COG is not updated.
             byte[] bytes = image.EncodeToPNG();
             System.IO.File.WriteAllBytes(path + "/COG.png", bytes);
+            Destroy(image);
         }
         else
         {

@@ -104,6 +104,30 @@ public class GpInputTests
         Assert.Equal("1", parameters["Durée de la séquence"].Content);
         Assert.Equal("Height", parameters["Taille"].Name["English"]);
     }
+
+    /// <summary>Issue 19: a module parameter named in English only, and an empty entry.</summary>
+    [Fact]
+    public void RefreshAndImportSkipUnnamedOrEmptyParameters()
+    {
+        Play.Start(prepare: Gp.Files(trials: "2", height: "172", seconds: "1"));
+        CommunicationManagerHandler handler = UnityEngine.Object.FindObjectOfType<GPManager>().communicationManager_input_platforms;
+        var comfort = new CommunicationParameter(new DictionaryStringString { { "English", "Comfort note" } },
+            ParameterStatusType.UI_COMPONENT, ParameterUIComponentType.INPUTFIELD, null, null, "", "",
+            new List<UnityEngine.Object> { new GameObject("Comfort").AddComponent<InputField>() }, null, true,
+            AParameter.Type.INPARAMETER, "", "", false, 0, 0);
+        handler.CommunicationModules[0].Parameters[comfort.Id] = comfort;
+        handler.CommunicationModules[0].Parameters["empty"] = null;
+        string file = Path.Combine(Play.Folder, "Input.json");
+
+        Play.Command("set SequenceTest.tailleInput 181");
+        handler.RefreshInputFile();
+        Assert.Equal(new[] { "Nombre d'essais", "Taille", "Durée de la séquence" }, Gp.Read(file).Keys);
+        Assert.Equal("181", Gp.Read(file)["Taille"].Content);
+
+        Play.Command("set SequenceTest.tailleInput 150");
+        handler.ImportInputValuesToModule();
+        Assert.Equal("181", Play.Text("SequenceTest.tailleInput"));
+    }
 }
 
 /// <summary>The export at quit (job 8): images as JPG, Output.json, the quit cancelled then completed.</summary>

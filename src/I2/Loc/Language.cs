@@ -123,8 +123,9 @@ namespace I2.Loc
 			try
 			{
 				StreamReader reader		= new StreamReader( GP_DATA_PATH + "/Settings.json" );
-				string GPDATA_Settings	= Decrypt(reader.ReadToEnd(),_KeySalt);
+				string GPDATA_Settings	= reader.ReadToEnd();
 				reader.Close();
+				GPDATA_Settings			= Decrypt(GPDATA_Settings,_KeySalt);
 
 				// ------------- Search language in GPDATA -------------
 				if( GPDATA_Settings.Contains( "French" ) )

@@ -40,7 +40,7 @@ namespace LorreNix.Debugger
 
             withFormat += log + "</color>";
 
-            UnityEngine.Debug.Log(withFormat);
+            UnityEngine.Debug.LogError(withFormat);
         }
 
         /// <summary>
