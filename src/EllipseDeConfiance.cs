@@ -295,8 +295,8 @@ public class EllipseDeConfiance : MonoBehaviour
     /// </summary>
     private void CalcSurface()
     {
-        // This uses π·a·b with the full axis lengths rather than the half-axes. AffichageEllipse,
-        // by contrast, draws with half-lengths.
+        // This uses π·a·b: the axis lengths are the half-axes of the 90 % ellipse (4.6 is the chi²
+        // value for 90 % with two degrees of freedom), as AffichageEllipse draws them.
         surface = Mathf.PI * longueurGrandAxe * longueurPetitAxe;
     }
 
@@ -389,8 +389,8 @@ public class EllipseDeConfiance : MonoBehaviour
                 // angleRotation is stored in degrees and converted to radians here. The value does
                 // not change inside the loop.
                 var cosA = Mathf.Cos(Mathf.PI / 180 * angleRotation); var sinA = Mathf.Sin(Mathf.PI / 180 * angleRotation);
-                var x = Xmean + longueurGrandAxe / 2 * Mathf.Cos(t) * cosA - longueurPetitAxe / 2 * Mathf.Sin(t) * sinA;
-                var y = Ymean + longueurGrandAxe / 2 * Mathf.Cos(t) * sinA + longueurPetitAxe / 2 * Mathf.Sin(t) * cosA;
+                var x = Xmean + longueurGrandAxe * Mathf.Cos(t) * cosA - longueurPetitAxe * Mathf.Sin(t) * sinA;
+                var y = Ymean + longueurGrandAxe * Mathf.Cos(t) * sinA + longueurPetitAxe * Mathf.Sin(t) * cosA;
                 drawPoints.Add(new Vector2(x, y));
 
             }
@@ -427,26 +427,26 @@ public class EllipseDeConfiance : MonoBehaviour
         extremumMin = data_tmp[0];
 
         // Calcul de l'angle de rotation entre le vecteur extremumMin - extremumMax et l'axe des abscisses.
-        List<Vector2> max = data_tmp.GetRange(0, (data_tmp.Count - 1) / 2);
-        List<Vector2> min = data_tmp.GetRange((data_tmp.Count - 1) / 2 + 1, (data_tmp.Count - 1) / 2);
+        List<Vector2> max = data_tmp.GetRange(0, data_tmp.Count / 2);
+        List<Vector2> min = data_tmp.GetRange((data_tmp.Count - 1) / 2 + 1, data_tmp.Count / 2);
         Vector2 averageMax = new Vector2(0, 0);
         Vector2 averageMin = new Vector2(0, 0);
-        for (int i = 0; i < max.Count - 1; i++)
+        for (int i = 0; i < max.Count; i++)
         {
             averageMax += max[i];
         }
-        for (int i = 0; i < min.Count - 1; i++)
+        for (int i = 0; i < min.Count; i++)
         {
             averageMin += min[i];
         }
-        // Dividing by Count is safe here because N > 1 makes each half hold at least one point
-        // only when Count ≥ 3. With two points, Count is 0 and the average becomes NaN.
+        // Dividing by Count is safe here because N > 1 makes each half hold at least one point.
+        // With an odd count the middle point belongs to neither half.
         averageMax /= max.Count;
         averageMin /= min.Count;
 
-        // Vector2.Angle returns an unsigned angle between 0 and 180. The expression maps it into
-        // [0, 180): for example, 30 becomes (−30 + 360) % 180 = 150.
-        angleRotation = (-Vector2.Angle(averageMax - averageMin, Vector2.right) + 360) % 180;
+        // Atan2 gives the signed angle between -180 and 180. The expression maps it into
+        // [0, 180): for example, -30 becomes (-30 + 360) % 180 = 150.
+        angleRotation = (Mathf.Atan2((averageMax - averageMin).y, (averageMax - averageMin).x) * Mathf.Rad2Deg + 360) % 180;
     }
 
     /// <summary>
@@ -455,7 +455,7 @@ public class EllipseDeConfiance : MonoBehaviour
     private void LongQuad()
     {
         float lQ = 0;
-        for (int i = 1; i < N - 1; i++)
+        for (int i = 1; i < N; i++)
         {
             lQ += Mathf.Sqrt((X[i] - X[i - 1]) * (X[i] - X[i - 1]) + (Y[i] - Y[i - 1]) * (Y[i] - Y[i - 1]));
         }

@@ -296,7 +296,7 @@ public class Ondelette : MonoBehaviour
                     //remplissage au cas ou l'écartement des pixels sur l'horizontale est superieur a la périodicité.
                     if (stepTime > 1 && sample > 0)
                     {
-                        for (float q = sample - (stepTime - 1); q < sample - 1; q++)
+                        for (float q = sample - (stepTime - 1); q < sample; q++)
                         {
                             ondelettePrincipale[(int)q, fcour] = tempoAp;
                             if (mode3D)
@@ -318,7 +318,7 @@ public class Ondelette : MonoBehaviour
                             break;
                         }
                         __frequence = FrequenceCourante(fcour, pitchVertical);
-                        stepTime = pitchHorizontal / fech / (facteurConvolution * __frequence); //lissage purement esthétiquement
+                        stepTime = Mathf.Round(pitchHorizontal / fech / (facteurConvolution * __frequence)); //lissage purement esthétiquement
                         if (stepTime < 1) { stepTime = 1; }
                         frequenceSuivante = false;
                         break;

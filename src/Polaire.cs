@@ -160,6 +160,8 @@ public class Polaire : MonoBehaviour
         float max2 = -1000;
         float min2 = 1000;
         // Refills X and Y from the current index, so index must be set before this call.
+        X.Clear();
+        Y.Clear();
         loadData();
 
         for (int i = 0; i < Y.Count; i++)
@@ -250,7 +252,7 @@ public class Polaire : MonoBehaviour
         Y.Clear();
         // TabPolaire is supplied by the caller and needs at least N rows and 4 columns (rho,
         // angle, X, Y).
-        N = DataManager.instance.getGoodData(index).Count;
+        N = DataManager.instance.getGoodData(index) != null ? DataManager.instance.getGoodData(index).Count : 0;
         if (special)
             Debug.Log("START SPECIAL NORMALISATION "+index);
         else
@@ -407,7 +409,7 @@ public class Polaire : MonoBehaviour
 
         }
 
-        N = data.Count;
+        N = data != null ? data.Count : 0;
         if (X_Axis)
         {
             // Sizes both trace graphs to hold the whole sequence.

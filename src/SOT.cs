@@ -151,9 +151,8 @@ public class SOT : MonoBehaviour
         float TotalValueSynthese = 0;
         for (int cpt = 0; cpt < DataManager.instance.getNbEssai(); cpt++)
         {
-            // A missing trial in either sequence sets the running total to -1, overwriting earlier
-            // trials. Later valid trials are still added to it, so the result depends on which
-            // trial is missing.
+            // A missing trial in either sequence sets the running total to -1 and ends the loop, so
+            // the mean stays negative (no score) whichever trial is missing.
             if (equilibrium[0][cpt] != -10000 && equilibrium[1][cpt] != -10000)
             {
                 // When sequence 1 scores 0, the trial adds 0 instead of dividing by zero.
@@ -165,6 +164,7 @@ public class SOT : MonoBehaviour
             else
             {
                 TotalValueSynthese = -1;
+                break;
             }
         }
         // This is the mean over all trials. It is still a 0–1 ratio at this point and is scaled to
@@ -199,6 +199,7 @@ public class SOT : MonoBehaviour
             else
             {
                 TotalValueSynthese = -1;
+                break;
             }
         }
         VIS = TotalValueSynthese / DataManager.instance.getNbEssai();
@@ -231,6 +232,7 @@ public class SOT : MonoBehaviour
             else
             {
                 TotalValueSynthese = -1;
+                break;
             }
         }
         VEST = TotalValueSynthese / DataManager.instance.getNbEssai();
@@ -263,6 +265,7 @@ public class SOT : MonoBehaviour
             else
             {
                 TotalValueSynthese = -1;
+                break;
             }
         }
         DPV = TotalValueSynthese / DataManager.instance.getNbEssai();

@@ -46,7 +46,7 @@ public class StrategyAnalysis : MonoBehaviour
     private float VitesseMoyenne(List<Vector2> data)
     {
         float lQ = 0;
-        for (int i = 1; i < data.Count - 1; i++)
+        for (int i = 1; i < data.Count; i++)
         {
             lQ += Mathf.Sqrt((data[i].x - data[i - 1].x) * (data[i].x - data[i - 1].x) + (data[i].y - data[i - 1].y) * (data[i].y - data[i - 1].y));
         }

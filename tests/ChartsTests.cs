@@ -129,9 +129,9 @@ public class ChartsTests
         Play.Command("set TrialCount 1");
         Play.Command("set SequenceTest.dureeSequence 2");
         Play.Frames(2);
-        // Path length without the last step (as LongQuad): 0.3-0.4-0.5 triangle then 0.4 up, 0.9
-        // over 2 s = 45 %/s; 0.257 over 2 s = 12.85, rounded 13; sequence 6 trial 2: 4 x 0.25 = 1,
-        // 50 %/s. Trial 3 is not run, so its text stays.
+        // Path length with every step (as LongQuad): 0.3-0.4-0.5 triangle, 0.4 up, then 0.4-0.9
+        // back to 0 (0.985), 1.885 over 2 s = 94 %/s; 0.257 + 0.828 over 2 s = 54; sequence 6
+        // trial 2: 5 x 0.25 = 1.25, 62.5, rounded to even 62. Trial 3 is not run, so its text stays.
         DataManager.instance.setRawData(1, 1, new List<Vector2> { new Vector2(0.1f, 0.1f), new Vector2(0.4f, 0.5f), new Vector2(0.4f, 0.9f), new Vector2(0, 0) });
         DataManager.instance.setRawData(1, 2, new List<Vector2> { new Vector2(0.2f, 0.2f), new Vector2(0.2f, 0.457f), new Vector2(0.9f, 0.9f) });
         DataManager.instance.setRawData(6, 2, Enumerable.Range(0, 6).Select(i => new Vector2(0.25f * (i % 2), 0.5f)).ToList());
@@ -139,7 +139,7 @@ public class ChartsTests
         StrategyAnalysis.instance.calcMovementStrategy();
 
         string Strat(int trial, int sequence) { return Play.Text("StrategyAnalysis.listStrats" + trial + "[" + (sequence - 1) + "]"); }
-        Assert.Equal(new[] { "45", "13", "0", "0", "50", "-" }, new[] { Strat(1, 1), Strat(2, 1), Strat(1, 6), Strat(2, 5), Strat(2, 6), Strat(3, 1) });
+        Assert.Equal(new[] { "94", "54", "0", "0", "62", "-" }, new[] { Strat(1, 1), Strat(2, 1), Strat(1, 6), Strat(2, 5), Strat(2, 6), Strat(3, 1) });
     }
 
     [Fact]
@@ -229,7 +229,7 @@ public class SlipsTests
     }
 
     /// <summary>
-    /// Sequence n's drawn ellipse against its trace: the centre is the mean, the axes are
+    /// Sequence n's drawn ellipse against its trace: the centre is the mean, the half-axes are
     /// sqrt(4.6 x) the eigenvalues of the trace's covariance matrix (the points are drawn from
     /// t = 0 in steps of 0.01 pi: point 0 ends the long axis, point 50 the short one, point 100
     /// the other end of the long one). Returns the long axis.
@@ -247,8 +247,8 @@ public class SlipsTests
         Vector2 centre = (ellipse[0] + ellipse[100]) / 2;
         Assert.Equal(mx, centre.x, 1e-4);
         Assert.Equal(my, centre.y, 1e-4);
-        Assert.Equal(longAxis, 2 * Vector2.Distance(ellipse[0], centre), 1e-4);
-        Assert.Equal(shortAxis, 2 * Vector2.Distance(ellipse[50], centre), 1e-4);
+        Assert.Equal(longAxis, Vector2.Distance(ellipse[0], centre), 1e-4);
+        Assert.Equal(shortAxis, Vector2.Distance(ellipse[50], centre), 1e-4);
         return longAxis;
     }
 
@@ -316,5 +316,66 @@ public class SlipsTests
         DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f, atCentre: true));
         Charts.Draw(1);
         Assert.NotNull(DataManager.instance.getImagePolaire(1));
+    }
+
+    /// <summary>Issue 18: a two-point trace, a trace along y = x whose far end is below the mean, their path.</summary>
+    [Fact]
+    public void SlipsEllipseAngleAndPathOfShortTraces()
+    {
+        Play.Start();
+        var traces = new[] { new List<Vector2> { new Vector2(0.25f, 0.25f), new Vector2(0.75f, 0.75f) },
+            new List<Vector2> { new Vector2(0.2f, 0.2f), new Vector2(0.6f, 0.6f), new Vector2(0.65f, 0.65f), new Vector2(0.7f, 0.7f) } };
+        foreach (List<Vector2> trace in traces)
+        {
+            DataManager.instance.setGoodData(1, trace);
+            Ellipse().CalcAllAndDraw(1);
+            Assert.Equal(45f, Ellipse().angleRotation, 3);
+            // Every step: 0.5 x sqrt 2 for both.
+            Assert.Equal(0.5f * Mathf.Sqrt(2), Ellipse().longueurQuad, 5);
+        }
+    }
+
+    /// <summary>Issue 18: the polar extremes of a sequence loaded again, and a sequence with no data.</summary>
+    [Fact]
+    public void SlipsPolarExtremesOfAReloadedSequenceAndNoData()
+    {
+        Play.Start();
+        Polaire pol = SequenceTest.instance.pol;
+        DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f));
+        pol.CalcMaxMin(1);
+        DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.125f, 0.0625f));
+        pol.CalcMaxMin(1);
+        var data = DataManager.instance;
+        Assert.Equal(new[] { 0.625f, 0.375f, 0.625f, 0.375f }, new[] { data.getMaxStab1(), data.getMinStab1(), data.getMaxStab2(), data.getMinStab2() });
+
+        data.setGoodData(2, null);
+        pol.CalcMaxMin(2);
+        bool fin = false;
+        Color[][] col = null;
+        pol.CalcAllAndDraw(2, new float[0, 4], ref fin, ref col, false);
+        Assert.False(fin);
+    }
+
+    /// <summary>
+    /// Issue 18: the first wavelet image of a run (the component's stride factor is still 1 s x 4,
+    /// so the low lines step two samples): the bottom row, line 510, shows sample 1 (columns 9 to
+    /// 16) filled from sample 2 (columns 17 to 24).
+    /// </summary>
+    [Fact]
+    public void SlipsWaveletCellsBetweenStridedSamplesAreFilled()
+    {
+        Play.Start();
+        Play.Command("set SequenceTest.dureeSequence 1");
+        Play.Frames(2);
+        DataManager.instance.setGoodData(1, Enumerable.Range(0, 60).Select(i => new Vector2(0.5f, 0.5f + 0.2f * Mathf.Sin(i * 0.2f))).ToList());
+        // No frame runs until the computation ends, as none runs between its start and its stride in Unity.
+        Threads.instance.startCalcThread(1);
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => Threads.instance.finThreadsOndelette1[0], 60000));
+        Threads.instance.startDrawThread();
+        Play.Until(() => Threads.instance.OndalreadyDrawn[0]);
+        Texture2D image = DataManager.instance.getImageOndelette(1, true);
+        // Not the gradient's start (blue), which an unfilled cell shows.
+        Assert.NotEqual(Color.blue, image.GetPixel(17, 0));
+        Assert.Equal(image.GetPixel(17, 0), image.GetPixel(9, 0));
     }
 }

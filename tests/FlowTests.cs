@@ -283,6 +283,21 @@ public class ScoresTests
         Assert.Equal(Color.red, sot.colorS[0].color);
         Assert.Equal(Color.green, sot.colorS[6].color);
     }
+
+    [Fact]
+    public void MissingFirstTrialLeavesTheMeanSOMWithoutScore()
+    {
+        Play.Start(plates: Flow.Still());
+        Play.Launch(trials: 3, seconds: 1);
+        for (int i = 0; i < 6; i++) Play.AtPopup("space");
+        // Sequence 1 trial 1 without a recording, trials 2 and 3 at 100 % in sequences 1 and 2
+        // (fails: -1 + 1 + 1 over 3 trials, 33 %).
+        Flow.Data.setRawData(1, 1, null);
+        SOT sot = Flow.Test.synth;
+        Assert.Equal(-10000f, sot.CalculateEquilibrium(0, 0));
+        sot.Synthese();
+        Assert.Equal(0f, sot.SOM);
+    }
 }
 
 /// <summary>Issue 13: a redone trial, a restarted sequence and a new test drop the fall marks.</summary>
