@@ -181,19 +181,19 @@ public class Ondelette : MonoBehaviour
             // Frequencies are processed from the highest line, nbRaie − 1, down to 0, and the loop
             // ends when fcour drops below 0.
             int fcour = nbRaie - 1;
-            float MaxOndel = 0, MinOndel = 10, d = 0, e = 10, mySample = 0, mySampleMO = 0;
+            float MaxOndel = 0, MinOndel = 10, MaxOndelMO = 0, MinOndelMO = 10, mySample = 0, mySampleMO = 0;
 
-            float __frequence = FrequenceCourante(fcour, pitchVertical);
+            float frequence = FrequenceCourante(fcour, pitchVertical);
             // stepTime is the horizontal stride between computed samples. It is at least 1, and
             // the gaps it leaves are filled below.
-            float stepTime = Mathf.Round((pitchHorizontal / fech) / (facteurConvolution * __frequence));
+            float stepTime = Mathf.Round((pitchHorizontal / fech) / (facteurConvolution * frequence));
             if (stepTime < 1) { stepTime = 1; }
             //On parcourt les fréquences a priori par ondelettes mount d'Horlet du fenetre dans l'ordre décroissant (pour minimiser l'emcombrement de la FIR de la mère
             while (!finCalcul)
             {
                 // The wavelet support spans 5 periods at the sampling rate fech. For example, at
                 // 75 Hz and a frequency of 1, tailleFIR is 375 taps.
-                float tailleFIR = Mathf.Round(fech * 5 / __frequence);
+                float tailleFIR = Mathf.Round(fech * 5 / frequence);
                 mereR = new float[(int)tailleFIR];
                 mereI = new float[(int)tailleFIR];
                 for (int i = 0; i < tailleFIR - 1; i++)
@@ -284,13 +284,13 @@ public class Ondelette : MonoBehaviour
                     if (mode3D)
                     {
                         ondeletteSecondaire[sample, fcour] = tempoApMO;
-                        if (tempoApMO > d)
+                        if (tempoApMO > MaxOndelMO)
                         {
-                            d = tempoApMO;
+                            MaxOndelMO = tempoApMO;
                         }
-                        if (tempoApMO < e)
+                        if (tempoApMO < MinOndelMO)
                         {
-                            e = tempoAp;
+                            MinOndelMO = tempoAp;
                         }
                     }
                     //remplissage au cas ou l'écartement des pixels sur l'horizontale est superieur a la périodicité.
@@ -317,8 +317,8 @@ public class Ondelette : MonoBehaviour
                             finCalcul = true;
                             break;
                         }
-                        __frequence = FrequenceCourante(fcour, pitchVertical);
-                        stepTime = Mathf.Round(pitchHorizontal / fech / (facteurConvolution * __frequence)); //lissage purement esthétiquement
+                        frequence = FrequenceCourante(fcour, pitchVertical);
+                        stepTime = Mathf.Round(pitchHorizontal / fech / (facteurConvolution * frequence)); //lissage purement esthétiquement
                         if (stepTime < 1) { stepTime = 1; }
                         frequenceSuivante = false;
                         break;

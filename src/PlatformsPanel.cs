@@ -167,17 +167,17 @@ public class PlatformsPanel : MonoBehaviour
                
                     if (index != 0 && index < 7 && cam)
                     {
-                        Vector3 tampon = cam.forward;
-                        tampon = tampon * coef_forward;
+                        Vector3 forwardOffset = cam.forward;
+                        forwardOffset = forwardOffset * coef_forward;
 
-                        Vector3 tampon2 = cam.up;
-                        tampon2 = tampon2 * coef_up;
+                        Vector3 upOffset = cam.up;
+                        upOffset = upOffset * coef_up;
 
-                        Vector2 tampong;
+                        Vector2 headsetPoint;
                         // The headset position is scaled by 3 and shifted by the view direction
                         // and up vector, each weighted by its coefficient, so turning or tilting
                         // the head moves the point as well as moving it.
-                        Vector3 CAM_VOLUME = cam.position * 3f - tampon - tampon2;
+                        Vector3 CAM_VOLUME = cam.position * 3f - forwardOffset - upOffset;
 
 
                         Vector3 centre = new Vector3(0f, 0f, 0f);
@@ -190,13 +190,13 @@ public class PlatformsPanel : MonoBehaviour
 
                         // Horizontal x and depth z give the 2D point. The forward x and up y terms
                         // are added again on top of the reference centre.
-                        Vector2 point = new Vector2(step2.x + centerX + tampon.x, step2.z + centerY + tampon2.y);
-                        tampong = (ClampVector2(point * 2 - Vector2.one, -1f, 1f) + Vector2.one) / 2;
+                        Vector2 point = new Vector2(step2.x + centerX + forwardOffset.x, step2.z + centerY + upOffset.y);
+                        headsetPoint = (ClampVector2(point * 2 - Vector2.one, -1f, 1f) + Vector2.one) / 2;
 
                         // In headset mode the point goes both to the headset trace and to the raw
                         // table, so the raw data stays filled in either mode.
-                        tableCasqueData.Add(tampong);
-                        tableRawData.Add(tampong);
+                        tableCasqueData.Add(headsetPoint);
+                        tableRawData.Add(headsetPoint);
                     }
 
                     lr_casque.Points = tableCasqueData.ToArray();
@@ -505,17 +505,17 @@ public class PlatformsPanel : MonoBehaviour
         // transform as the recording path in Update, so the two agree.
         if (BuildSelector.instance.modeCasque)
         {
-            Vector3 tampon = cam.forward;
-            tampon = tampon * coef_forward;
+            Vector3 forwardOffset = cam.forward;
+            forwardOffset = forwardOffset * coef_forward;
 
-            Vector3 tampon2 = cam.up;
-            tampon2 = tampon2 * coef_up;
+            Vector3 upOffset = cam.up;
+            upOffset = upOffset * coef_up;
 
             Vector2 result;
 
 
 
-                Vector3 CAM_VOLUME = cam.position * 3f - tampon - tampon2;
+                Vector3 CAM_VOLUME = cam.position * 3f - forwardOffset - upOffset;
 
                 Vector3 centre = new Vector3(0f, 0f, 0f);
                 Vector3 step1 = new Vector3(CAM_VOLUME.x - centre.x, CAM_VOLUME.y - centre.y, CAM_VOLUME.z - centre.z);
@@ -523,7 +523,7 @@ public class PlatformsPanel : MonoBehaviour
                 Vector3 step2 = centre + 55.27f * step1 / 100 * 2.5f;
 
 
-                Vector2 point = new Vector2(step2.x + centerX + tampon.x, step2.z + centerY + tampon2.y);
+                Vector2 point = new Vector2(step2.x + centerX + forwardOffset.x, step2.z + centerY + upOffset.y);
                 result = (ClampVector2(point * 2 - Vector2.one, -1f, 1f) + Vector2.one) / 2;            
 
             return result;

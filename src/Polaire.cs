@@ -284,24 +284,24 @@ public class Polaire : MonoBehaviour
     {
       
         // The first point replaces each of these starting values.
-        float val1 = -1000;
-        float val2 = 1000;
-        float val3 = -1000;
-        float val4 = 1000;
+        float maxY = -1000;
+        float minY = 1000;
+        float maxX = -1000;
+        float minX = 1000;
         // Appends to X and Y without clearing them, so callers clear both lists first.
         for (int i = 0; i < N; i++)
         {
             X.Add(data[i].x);
             Y.Add(data[i].y);
-            if (data[i].y > val1) val1 = data[i].y;
-            if (data[i].y < val2) val2 = data[i].y;
-            if (data[i].x > val3) val3 = data[i].x;
-            if (data[i].x < val4) val4 = data[i].x;
+            if (data[i].y > maxY) maxY = data[i].y;
+            if (data[i].y < minY) minY = data[i].y;
+            if (data[i].x > maxX) maxX = data[i].x;
+            if (data[i].x < minX) minX = data[i].x;
         }
-        maxYStab = val1;
-        minYStab = val2;
-        maxXStab = val3;
-        minXStab = val4;
+        maxYStab = maxY;
+        minYStab = minY;
+        maxXStab = maxX;
+        minXStab = minX;
     }
 
     /// <summary>

@@ -86,30 +86,30 @@ public partial class QuitManager : MonoBehaviour
             {
                 // gp.lock holds a directory prefix that is joined straight onto "GPData.path", so
                 // the prefix has to end with a separator.
-                var path = File.ReadAllText(Application.dataPath + "\\..\\gp.lock");
+                var prefix = File.ReadAllText(Application.dataPath + "\\..\\gp.lock");
                 // getGoodPath reads the first line of the same files and falls back to a default
                 // folder. The full-text read below overrides that result only when it names a
                 // folder that exists.
-                var path2 = getGoodPath();
-                if (File.Exists(path + "GPData.path"))
+                var gpDataFolder = getGoodPath();
+                if (File.Exists(prefix + "GPData.path"))
                 {
-                    var text = File.ReadAllText(path + "GPData.path");
-                    if (Directory.Exists(text)) path2 = text;
+                    var text = File.ReadAllText(prefix + "GPData.path");
+                    if (Directory.Exists(text)) gpDataFolder = text;
                 }
 
-                if (!Directory.Exists(path2)) Directory.CreateDirectory(path2);
-                if (!Directory.Exists(path2 + "\\Images")) Directory.CreateDirectory(path2 + "\\Images");
+                if (!Directory.Exists(gpDataFolder)) Directory.CreateDirectory(gpDataFolder);
+                if (!Directory.Exists(gpDataFolder + "\\Images")) Directory.CreateDirectory(gpDataFolder + "\\Images");
                 // DateTime.Now is formatted by the current culture, so separators are replaced to
                 // give a legal file name. For example, "CTSIB_Stato[0]_01/02/2024 10:05:03.jpg"
                 // becomes "CTSIB_Stato_0_01_02_2024_10_05_03.jpg". Only one pass of "__"
                 // collapsing is done, so a triple underscore ends up as a double.
-                var text2 = ("CTSIB_" + name + "_" + DateTime.Now + ".jpg").Replace("\\", "_")
+                var fileName = ("CTSIB_" + name + "_" + DateTime.Now + ".jpg").Replace("\\", "_")
                     .Replace("/", "_").Replace(" ", "_").Replace("[", "_").Replace("]", "_").Replace(":", "_")
                     .Replace("__", "_");
-                File.WriteAllBytes(path2 + "\\Images\\" + text2, texture.EncodeToJPG());
+                File.WriteAllBytes(gpDataFolder + "\\Images\\" + fileName, texture.EncodeToJPG());
 
-                Debug.Log("<b>OnApplicationQuit</b> : Creation of " + text2);
-                return text2;
+                Debug.Log("<b>OnApplicationQuit</b> : Creation of " + fileName);
+                return fileName;
             }
         }
         catch (Exception ex)
@@ -216,7 +216,7 @@ public partial class QuitManager : MonoBehaviour
     /// previous one.
     /// </summary>
     public void AddParameterToHandler(CommunicationModule communicationModule, string nameFR, string nameEN,
-        Text textComponment)
+        Text textComponent)
     {
         var aParameter = new CommunicationParameter(
             new DictionaryStringString(),
@@ -225,7 +225,7 @@ public partial class QuitManager : MonoBehaviour
             new List<Object>
             {
                 null,
-                textComponment
+                textComponent
             },
             null, true, AParameter.Type.RESULTPARAMETER, string.Empty, " %", false, 100, 0);
 
@@ -289,12 +289,12 @@ public partial class QuitManager : MonoBehaviour
     {
         var path = Application.dataPath + "/../gp.lock";
         var streamReader = new StreamReader(path);
-        var path2 = streamReader.ReadLine();
+        var prefix = streamReader.ReadLine();
         streamReader.Close();
-        if (path2 == null || path2 == string.Empty) return "C:/Users/" + Environment.UserName + "/AppData/LocalLow/Solvira/GPData";
-        var path3 = path2 + "GPData.path";
-        if (!File.Exists(path3)) return "C:/Users/" + Environment.UserName + "/AppData/LocalLow/Solvira/GPData";
-        var streamReader2 = new StreamReader(path3);
+        if (prefix == null || prefix == string.Empty) return "C:/Users/" + Environment.UserName + "/AppData/LocalLow/Solvira/GPData";
+        var gpDataPathFile = prefix + "GPData.path";
+        if (!File.Exists(gpDataPathFile)) return "C:/Users/" + Environment.UserName + "/AppData/LocalLow/Solvira/GPData";
+        var streamReader2 = new StreamReader(gpDataPathFile);
         var text = streamReader2.ReadLine();
         streamReader2.Close();
         if (text == null || text == string.Empty) return "C:/Users/" + Environment.UserName + "/AppData/LocalLow/Solvira/GPData";

@@ -9,7 +9,7 @@ public class SOT : MonoBehaviour
     public int taille;
 
     public InputField valTaille;
-    private List<Vector2> rowDataTmp;
+    private List<Vector2> rawDataTmp;
 
     public float[][] equilibrium;
     public float[] bestEquilibrium;
@@ -286,15 +286,15 @@ public class SOT : MonoBehaviour
     {
         // The sequence and trial numbers used for data access are 1-based. The indexes into
         // equilibrium are 0-based.
-        rowDataTmp = DataManager.instance.getRawData(seq + 1, _essai + 1);
-        if (rowDataTmp != null)
+        rawDataTmp = DataManager.instance.getRawData(seq + 1, _essai + 1);
+        if (rawDataTmp != null)
         {
-            for (int cpt = 0; cpt < rowDataTmp.Count; cpt++)
+            for (int cpt = 0; cpt < rawDataTmp.Count; cpt++)
             {
-                if (rowDataTmp[cpt].y > maxTmp)
-                    maxTmp = rowDataTmp[cpt].y;
-                if (rowDataTmp[cpt].y < minTmp)
-                    minTmp = rowDataTmp[cpt].y;
+                if (rawDataTmp[cpt].y > maxTmp)
+                    maxTmp = rawDataTmp[cpt].y;
+                if (rawDataTmp[cpt].y < minTmp)
+                    minTmp = rawDataTmp[cpt].y;
             }
             // Scales the extremes by 24 once, after the scan. With no data points they stay at
             // ±1000 and become ±24000.
@@ -308,15 +308,15 @@ public class SOT : MonoBehaviour
     /// </summary>
     private void CalculateBestMaxMin(int sequence)
     {
-        rowDataTmp = DataManager.instance.getGoodData(sequence + 1);
-        if (rowDataTmp != null)
+        rawDataTmp = DataManager.instance.getGoodData(sequence + 1);
+        if (rawDataTmp != null)
         {
-            for (int cpt = 0; cpt < rowDataTmp.Count; cpt++)
+            for (int cpt = 0; cpt < rawDataTmp.Count; cpt++)
             {
-                if (rowDataTmp[cpt].y > maxTmp)
-                    maxTmp = rowDataTmp[cpt].y;
-                if (rowDataTmp[cpt].y < minTmp)
-                    minTmp = rowDataTmp[cpt].y;
+                if (rawDataTmp[cpt].y > maxTmp)
+                    maxTmp = rawDataTmp[cpt].y;
+                if (rawDataTmp[cpt].y < minTmp)
+                    minTmp = rawDataTmp[cpt].y;
             }
             maxTmp *= 24;
             minTmp *= 24;
@@ -331,8 +331,8 @@ public class SOT : MonoBehaviour
     /*Calc Theta*/
     private void CalculateTheta(int seq, int _essai)
     {
-        rowDataTmp = DataManager.instance.getRawData(seq + 1, _essai + 1);
-        if (rowDataTmp != null)
+        rawDataTmp = DataManager.instance.getRawData(seq + 1, _essai + 1);
+        if (rawDataTmp != null)
         {
             // Maps the peak forward sway to a sway angle: the sway over 0.5527 times the height is
             // taken as the sine of the angle. If the ratio leaves [-1, 1], Asin returns NaN, and
@@ -367,8 +367,8 @@ public class SOT : MonoBehaviour
     }
     private void CalculateBestTheta(int seq)
     {
-        rowDataTmp = DataManager.instance.getGoodData(seq + 1);
-        if (rowDataTmp != null)
+        rawDataTmp = DataManager.instance.getGoodData(seq + 1);
+        if (rawDataTmp != null)
         {
             // Unlike CalculateTheta, this has no clamp, so a ratio outside [-1, 1] makes thetaTmp
             // NaN.
@@ -442,7 +442,7 @@ public class SOT : MonoBehaviour
     {
         // If every trial is -10000, the loop never updates, so trial 0 is returned. Ties keep the
         // first trial. The sequence argument is 1-based.
-        int dex = 0;
+        int bestTrial = 0;
         float max = -1000;
         // the picked essai is the one with the highest equilibrium
 
@@ -452,10 +452,10 @@ public class SOT : MonoBehaviour
             if (equilibrium[sequence - 1][i] > max)
             {
                 max = equilibrium[sequence - 1][i];
-                dex = i;
+                bestTrial = i;
             }
         }
-        return dex;
+        return bestTrial;
     }
 
     /*Active the good gameobject in function of the number of essai and display results*/

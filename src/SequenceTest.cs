@@ -95,7 +95,7 @@ public class SequenceTest : MonoBehaviour
     public GameObject StratButton, COGButton;
     public GameObject boutonChute, boutonChute2;
 
-    private float tmpp;
+    private float lastTrialScore;
 
     private void Start()
     {
@@ -876,7 +876,7 @@ public class SequenceTest : MonoBehaviour
                 }
                 else
                 {
-                    bestScore1.text = Mathf.Round(tmpp).ToString() + " %";
+                    bestScore1.text = Mathf.Round(lastTrialScore).ToString() + " %";
                 }
             }
             else if (currentEssai == 2)
@@ -887,7 +887,7 @@ public class SequenceTest : MonoBehaviour
                 }
                 else
                 {
-                    bestScore2.text = Mathf.Round(tmpp).ToString() + " %";
+                    bestScore2.text = Mathf.Round(lastTrialScore).ToString() + " %";
                 }
             }
             else if (currentEssai == 3)
@@ -898,7 +898,7 @@ public class SequenceTest : MonoBehaviour
                 }
                 else
                 {
-                    bestScore3.text = Mathf.Round(tmpp).ToString() + " %";
+                    bestScore3.text = Mathf.Round(lastTrialScore).ToString() + " %";
                 }
             }
         }
@@ -1036,9 +1036,9 @@ public class SequenceTest : MonoBehaviour
         }
 
         
-        // tmpp holds the score of the last trial of the sequence, not of the best one.
+        // lastTrialScore holds the score of the last trial of the sequence, not of the best one.
         // PatientChute shows it when a fall mark is removed in the choose-best popup.
-        tmpp = listSOT[nbEssai-1];
+        lastTrialScore = listSOT[nbEssai-1];
     }
 
     public void chooseBest(int index)

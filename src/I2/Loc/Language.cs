@@ -74,9 +74,9 @@ namespace I2.Loc
 			try
 			{
 				StreamReader reader		= new StreamReader( gpLockFile_PATH );
-				string gpData_PATH		= reader.ReadLine();
+				string gpPrefix_PATH	= reader.ReadLine();
 				reader.Close();
-				if( gpData_PATH == null || gpData_PATH == string.Empty )
+				if( gpPrefix_PATH == null || gpPrefix_PATH == string.Empty )
 				{
 					Debug.Log( debugPrefixe + "Empty file : " + gpLockFile_PATH );
 					return this.GetLanguageFromGPDATA("C:/Users/" + Environment.UserName + "/AppData/LocalLow/Solvira/GPData",defaultLanguage);
@@ -84,7 +84,7 @@ namespace I2.Loc
 
 				// The path is concatenated directly, so the first line of gp.lock must end with a
 				// separator.
-				string gpLauncherFile_PATH	= gpData_PATH + "GPData.path";
+				string gpLauncherFile_PATH	= gpPrefix_PATH + "GPData.path";
 				if( !File.Exists( gpLauncherFile_PATH ) )
 				{
 					Debug.Log( debugPrefixe + "Can't find GPData.path from gp.lock in : " + gpLauncherFile_PATH );
@@ -92,15 +92,15 @@ namespace I2.Loc
 				}
 
 				StreamReader reader2	= new StreamReader( gpLauncherFile_PATH );
-				string gpdData_PATH		= reader2.ReadLine();
+				string gpData_PATH		= reader2.ReadLine();
 				reader2.Close();
-				if( gpdData_PATH == null || gpdData_PATH == string.Empty )
+				if( gpData_PATH == null || gpData_PATH == string.Empty )
 				{
 					Debug.Log( debugPrefixe + "Empty file : " + gpLauncherFile_PATH );
 					return this.GetLanguageFromGPDATA("C:/Users/" + Environment.UserName + "/AppData/LocalLow/Solvira/GPData",defaultLanguage);
 				}
 
-				return this.GetLanguageFromGPDATA( gpdData_PATH, defaultLanguage );
+				return this.GetLanguageFromGPDATA( gpData_PATH, defaultLanguage );
 			}
 			catch( Exception e )
 			{

@@ -18,7 +18,7 @@ namespace I2.Loc
                 return;
             // Read before sources are loaded and the options rebuilt, so the selection below shows
             // the language active on enable.
-            var CurrentLanguage = LocalizationManager.CurrentLanguage;
+            var currentLanguage = LocalizationManager.CurrentLanguage;
             if (LocalizationManager.Sources.Count == 0)
 				LocalizationManager.UpdateSources();
 
@@ -27,7 +27,7 @@ namespace I2.Loc
             dropdown.ClearOptions();
             dropdown.AddOptions(languages);
             // IndexOf returns -1 when the current language is not in the list.
-            dropdown.value = languages.IndexOf(CurrentLanguage);
+            dropdown.value = languages.IndexOf(currentLanguage);
 
             // The listener is attached after the value is set, so restoring the selection does not
             // reassign the language; removing it first keeps repeated enables from stacking
