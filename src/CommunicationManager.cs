@@ -307,8 +307,7 @@ public class CommunicationManager : ScriptableObject
 
         try
         {
-            var obj = JsonConvert.DeserializeObject(json, type);
-            return obj;
+            return JsonConvert.DeserializeObject(json, type);
         }
         catch (JsonException e)
         {
@@ -330,8 +329,7 @@ public class CommunicationManager : ScriptableObject
         const string Key = "<DECRYPTION_KEY>";
         try
         {
-            var obj = JsonConvert.DeserializeObject(I2.Loc.Language.Decrypt(encryptedJson, Key), type);
-            return obj;
+            return JsonConvert.DeserializeObject(I2.Loc.Language.Decrypt(encryptedJson, Key), type);
         }
         catch (JsonException e)
         {

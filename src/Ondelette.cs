@@ -242,12 +242,12 @@ public class Ondelette : MonoBehaviour
                         {
                             if (currentTime <= 2 * (pitchHorizontal - 1))
                             {
-                                tMereR += tabAxePrincipal[(int)(2 * (pitchHorizontal - 1) - currentTime)] * mereR[j];
-                                tMereI += tabAxePrincipal[(int)(2 * (pitchHorizontal - 1) - currentTime)] * mereI[j];
+                                tMereR += tabAxePrincipal[2 * (pitchHorizontal - 1) - currentTime] * mereR[j];
+                                tMereI += tabAxePrincipal[2 * (pitchHorizontal - 1) - currentTime] * mereI[j];
                                 if (mode3D)
                                 {
-                                    tMereRMO += tabAxeSecondaire[(int)(2 * (pitchHorizontal - 1) - currentTime)] * mereR[j];
-                                    tMereIMO += tabAxeSecondaire[(int)(2 * (pitchHorizontal - 1) - currentTime)] * mereI[j];
+                                    tMereRMO += tabAxeSecondaire[2 * (pitchHorizontal - 1) - currentTime] * mereR[j];
+                                    tMereIMO += tabAxeSecondaire[2 * (pitchHorizontal - 1) - currentTime] * mereI[j];
                                 }
                             }
                             //sinon si on ne rentre pas en estrapolation, l'erreur dû au bord du trajet est nulle?
@@ -411,7 +411,7 @@ public class Ondelette : MonoBehaviour
     {
         // The frequency follows a logarithmic scale: fcour = pitchV gives fMin/100, and fcour = 0
         // gives (fMin + 0.99·(fMax − fMin))/100.
-        return ((fMin) / 100) + ((fMax - fMin) / 100 * ((Mathf.Pow(10, 2 * (1 - (((float)fcour) / ((float)pitchV))))) - 1) / Mathf.Pow(10, 2));
+        return ((fMin) / 100) + ((fMax - fMin) / 100 * ((Mathf.Pow(10, 2 * (1 - ((float)fcour / pitchV)))) - 1) / Mathf.Pow(10, 2));
     }
 
     private void DrawStabilos()

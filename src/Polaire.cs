@@ -455,7 +455,6 @@ public class Polaire : MonoBehaviour
             // Pixel column i maps to data point floor(i / width * N). For width 1000 and N 250,
             // column 10 gives point 2. Phase is the position between that point and the next: 10
             // mod 4 is 2, and 2 / 4 = 0.5, so halfway.
-            int temp = i;
 
             //The pixel width index i refers +-directly to a data point
             //But since there are more pixels than data points, we have to fill the gap
@@ -486,7 +485,7 @@ public class Polaire : MonoBehaviour
                     value = ((value - min) / (max - min)) * 0.8f;
                 }
                 
-                PaintLine(temp, value, TabPolaire[index, 1], ref col);
+                PaintLine(i, value, TabPolaire[index, 1], ref col);
             }
             else
             {
@@ -500,7 +499,7 @@ public class Polaire : MonoBehaviour
                     val = ((val - min) / (max - min)) * 0.8f;
                 }
 
-                PaintLine(temp, val, TabPolaire[index, 1], ref col);
+                PaintLine(i, val, TabPolaire[index, 1], ref col);
             }
           
         
@@ -541,17 +540,17 @@ public class Polaire : MonoBehaviour
             else if (angl >= 90  &&  angl < 180 )
             {
                 // 90 to 180 goes from yellow to red.
-                col[i][j] = new Color(1.0f, Mathf.Lerp(1.0f, 0.0f, (angl % 90) / (90)), 0.0f, 1.0f); ;
+                col[i][j] = new Color(1.0f, Mathf.Lerp(1.0f, 0.0f, (angl % 90) / (90)), 0.0f, 1.0f);
             }
             else if (angl >= 180 && angl < 270 )
             {
                 // 180 to 270 goes from red to blue.
-                col[i][j] = new Color(Mathf.Lerp(1.0f, 0.0f, (angl % 90) / (90)), 0.0f, Mathf.Lerp(0.0f, 1.0f, (angl % 90) / (90)), 1); ;
+                col[i][j] = new Color(Mathf.Lerp(1.0f, 0.0f, (angl % 90) / (90)), 0.0f, Mathf.Lerp(0.0f, 1.0f, (angl % 90) / (90)), 1);
             }
             else
             {
                 // 270 to 360 goes from blue back to green, closing the colour circle.
-                col[i][j] = new Color(0.0f, Mathf.Lerp(0.0f, 1.0f, (angl % 90) / (90)), Mathf.Lerp(1.0f, 0.0f, (angl % 90) / (90)), 1); ;
+                col[i][j] = new Color(0.0f, Mathf.Lerp(0.0f, 1.0f, (angl % 90) / (90)), Mathf.Lerp(1.0f, 0.0f, (angl % 90) / (90)), 1);
             }
 
         }

@@ -168,7 +168,7 @@ public partial class QuitManager : MonoBehaviour
         timeOut = false;
         var time = DateTime.Now;
         yield return new WaitUntil(() =>
-            ((((float)((DateTime.Now - time)).TotalSeconds) >= DataManager.instance.tempsSequence)));
+            (DateTime.Now - time).TotalSeconds >= DataManager.instance.tempsSequence);
 
         timeOut = true;
     }

@@ -159,7 +159,7 @@ public class SOT : MonoBehaviour
                 if (equilibrium[0][cpt] == 0)
                     TotalValueSynthese += 0;
                 else
-                    TotalValueSynthese += (float)equilibrium[1][cpt] / ((float)equilibrium[0][cpt] * CoeffSOM);
+                    TotalValueSynthese += equilibrium[1][cpt] / (equilibrium[0][cpt] * CoeffSOM);
             }
             else
             {
@@ -176,7 +176,7 @@ public class SOT : MonoBehaviour
                 SOMbest = 0;
             else
                 // best SOM score, that will be selected by the orthophoniste
-                SOMbest = (float)bestEquilibrium[1] / ((float)bestEquilibrium[0] * CoeffSOM);
+                SOMbest = bestEquilibrium[1] / (bestEquilibrium[0] * CoeffSOM);
         }
         else
         {
@@ -194,7 +194,7 @@ public class SOT : MonoBehaviour
                 if (equilibrium[0][cpt] == 0)
                     TotalValueSynthese += 0;
                 else
-                    TotalValueSynthese += (float)equilibrium[3][cpt] / ((float)equilibrium[0][cpt] * CoeffVIS);
+                    TotalValueSynthese += equilibrium[3][cpt] / (equilibrium[0][cpt] * CoeffVIS);
             }
             else
             {
@@ -208,7 +208,7 @@ public class SOT : MonoBehaviour
             if(bestEquilibrium[0] == 0)
                 VISbest = 0;
             else
-                VISbest = (float)bestEquilibrium[3] / ((float)bestEquilibrium[0] * CoeffVIS);
+                VISbest = bestEquilibrium[3] / (bestEquilibrium[0] * CoeffVIS);
         }
         else
         {
@@ -226,7 +226,7 @@ public class SOT : MonoBehaviour
                 if (equilibrium[0][cpt] == 0)
                     TotalValueSynthese += 0;
                 else
-                    TotalValueSynthese += (float)equilibrium[4][cpt] / ((float)equilibrium[0][cpt] * CoeffVEST);
+                    TotalValueSynthese += equilibrium[4][cpt] / (equilibrium[0][cpt] * CoeffVEST);
 
             }
             else
@@ -241,7 +241,7 @@ public class SOT : MonoBehaviour
             if(bestEquilibrium[0] == 0)
                 VESTbest = 0;
             else
-                VESTbest = (float)bestEquilibrium[4] / ((float)bestEquilibrium[0] * CoeffVEST);
+                VESTbest = bestEquilibrium[4] / (bestEquilibrium[0] * CoeffVEST);
         }
         else
         {
@@ -259,7 +259,7 @@ public class SOT : MonoBehaviour
                 if (equilibrium[1][cpt] + equilibrium[4][cpt] == 0)
                     TotalValueSynthese += 0;
                 else
-                    TotalValueSynthese += (float)(equilibrium[2][cpt] + equilibrium[5][cpt]) / (float)(equilibrium[1][cpt] + equilibrium[4][cpt]);
+                    TotalValueSynthese += (equilibrium[2][cpt] + equilibrium[5][cpt]) / (equilibrium[1][cpt] + equilibrium[4][cpt]);
 
             }
             else
@@ -274,7 +274,7 @@ public class SOT : MonoBehaviour
             if(bestEquilibrium[1] + bestEquilibrium[4] == 0)
                 DPVbest = 0;
             else
-                DPVbest = (float)(bestEquilibrium[2] + bestEquilibrium[5]) / (float)(bestEquilibrium[1] + bestEquilibrium[4]);
+                DPVbest = (bestEquilibrium[2] + bestEquilibrium[5]) / (bestEquilibrium[1] + bestEquilibrium[4]);
         }
         else
         {
@@ -464,16 +464,16 @@ public class SOT : MonoBehaviour
         int nbEssai = DataManager.instance.getNbEssai();
       
         // limit the value between 0 and 100
-        SOM = Mathf.Clamp(SOM * 100 * 1.0f, 0, 100);
-        VIS = Mathf.Clamp(VIS * 100 * 1.0f, 0, 100);
-        VEST = Mathf.Clamp(VEST * 100 * 1.0f, 0, 100);
-        DPV = Mathf.Clamp(DPV * 100 * 1.0f, 0, 100);
+        SOM = Mathf.Clamp(SOM * 100, 0, 100);
+        VIS = Mathf.Clamp(VIS * 100, 0, 100);
+        VEST = Mathf.Clamp(VEST * 100, 0, 100);
+        DPV = Mathf.Clamp(DPV * 100, 0, 100);
 
         // limit the value between 0 and 100
-        SOMbest = Mathf.Clamp(SOMbest * 100 * 1.0f, 0, 100);
-        VISbest = Mathf.Clamp(VISbest * 100 * 1.0f, 0, 100);
-        VESTbest = Mathf.Clamp(VESTbest * 100 * 1.0f, 0, 100);
-        DPVbest = Mathf.Clamp(DPVbest * 100 * 1.0f, 0, 100);
+        SOMbest = Mathf.Clamp(SOMbest * 100, 0, 100);
+        VISbest = Mathf.Clamp(VISbest * 100, 0, 100);
+        VESTbest = Mathf.Clamp(VESTbest * 100, 0, 100);
+        DPVbest = Mathf.Clamp(DPVbest * 100, 0, 100);
 
         /*Displaying the results & equilibriums */
 
@@ -922,7 +922,7 @@ public class SOT : MonoBehaviour
             {
                 if (i % 3 < DataManager.instance.getNbEssai())
                 {
-                    if (equilibrium[(int)Mathf.Floor(i / 3)][i % 3] >= normeS[0])
+                    if (equilibrium[i / 3][i % 3] >= normeS[0])
                     {
                         colorS[i].color = Color.green;
                         colorS_copie[i].color = Color.green;
@@ -938,7 +938,7 @@ public class SOT : MonoBehaviour
             {
                 if (i % 3 < DataManager.instance.getNbEssai())
                 {
-                    if (equilibrium[(int)Mathf.Floor(i / 3)][i % 3] >= normeS[1])
+                    if (equilibrium[i / 3][i % 3] >= normeS[1])
                     {
                         colorS[i].color = Color.green;
                         colorS_copie[i].color = Color.green;
@@ -954,7 +954,7 @@ public class SOT : MonoBehaviour
             {
                 if (i % 3 < DataManager.instance.getNbEssai())
                 {
-                    if (equilibrium[(int)Mathf.Floor(i / 3)][i % 3] >= normeS[2])
+                    if (equilibrium[i / 3][i % 3] >= normeS[2])
                     {
                         colorS[i].color = Color.green;
                         colorS_copie[i].color = Color.green;
@@ -970,7 +970,7 @@ public class SOT : MonoBehaviour
             {
                 if (i % 3 < DataManager.instance.getNbEssai())
                 {
-                    if (equilibrium[(int)Mathf.Floor(i / 3)][i % 3] >= normeS[3])
+                    if (equilibrium[i / 3][i % 3] >= normeS[3])
                     {
                         colorS[i].color = Color.green;
                         colorS_copie[i].color = Color.green;
@@ -986,7 +986,7 @@ public class SOT : MonoBehaviour
             {
                 if (i % 3 < DataManager.instance.getNbEssai())
                 {
-                    if (equilibrium[(int)Mathf.Floor(i / 3)][i % 3] >= normeS[4])
+                    if (equilibrium[i / 3][i % 3] >= normeS[4])
                     {
                         colorS[i].color = Color.green;
                         colorS_copie[i].color = Color.green;
@@ -1002,7 +1002,7 @@ public class SOT : MonoBehaviour
             {
                 if (i % 3 < DataManager.instance.getNbEssai())
                 {
-                    if (equilibrium[(int)Mathf.Floor(i / 3)][i % 3] >= normeS[5])
+                    if (equilibrium[i / 3][i % 3] >= normeS[5])
                     {
                         colorS[i].color = Color.green;
                         colorS_copie[i].color = Color.green;

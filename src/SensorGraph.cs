@@ -48,14 +48,14 @@ public class SensorGraph : MonoBehaviour
             if (i == 0 || i == _values.Count - 1 || y != prevPoint.y)
             {
                 // Don't display more points than maxPoints
-                if ((float)i / (float)(maxPoints - 1) <= 1)
+                if ((float)i / (maxPoints - 1) <= 1)
                 {
                     // A change after a flat run also gets the run's last point, so the change is
                     // drawn as a step and not as a slope from the run's first point.
-                    if (i > 0 && y != prevPoint.y && prevPoint.x != (float)(i - 1) / (float)(maxPoints - 1))
-                        points.Add(new Vector2((float)(i - 1) / (float)(maxPoints - 1), prevPoint.y));
+                    if (i > 0 && y != prevPoint.y && prevPoint.x != (float)(i - 1) / (maxPoints - 1))
+                        points.Add(new Vector2((float)(i - 1) / (maxPoints - 1), prevPoint.y));
                     // X spreads indices over 0..1; with 200 points, index 199 lands at 1.
-                    Vector2 pt = new Vector2((float)i / (float)(maxPoints - 1), y);
+                    Vector2 pt = new Vector2((float)i / (maxPoints - 1), y);
                     points.Add(pt);
                     prevPoint = pt;
                 }
@@ -76,7 +76,7 @@ public class SensorGraph : MonoBehaviour
         // A negative nbDecimals skips rounding; Math.Round rounds midpoints to even, so 2.5
         // becomes 2.
         if (nbDecimals >= 0)
-            _values.Add((float)System.Math.Round((double)(value), nbDecimals));
+            _values.Add((float)System.Math.Round(value, nbDecimals));
         else
             _values.Add(value);
 

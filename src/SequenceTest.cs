@@ -366,8 +366,8 @@ public class SequenceTest : MonoBehaviour
                     changeTextFin();
 
                     // The second slot is shown for 2 or 3 trials and the third slot only for 3.
-                    choix2.transform.parent.gameObject.SetActive(((DataManager.instance.getNbEssai() == 2) || (DataManager.instance.getNbEssai() == 3)) ? true : false);
-                    choix3.transform.parent.gameObject.SetActive((DataManager.instance.getNbEssai() == 3) ? true : false);
+                    choix2.transform.parent.gameObject.SetActive((DataManager.instance.getNbEssai() == 2) || (DataManager.instance.getNbEssai() == 3));
+                    choix3.transform.parent.gameObject.SetActive(DataManager.instance.getNbEssai() == 3);
 
                     if (!modeCasque)
                     {
@@ -1046,7 +1046,7 @@ public class SequenceTest : MonoBehaviour
         var colours = choix1.colors;
         colours.normalColor = (index+1) == 1 ? new Color(133.0f / 255.0f, 242.0f / 255.0f, 124.0f / 255.0f, 150.0f / 255.0f) : new Color(0.0f, 0.0f, 0.0f, 100.0f / 255.0f);
         choix1.colors = colours;
-        best1 = (index+1) == 1 ? true : false;
+        best1 = (index+1) == 1;
         
         if(best1)
         {
@@ -1059,7 +1059,7 @@ public class SequenceTest : MonoBehaviour
         var colours2 = choix2.colors;
         colours2.normalColor = (index+1) == 2 ? new Color(133.0f / 255.0f, 242.0f / 255.0f, 124.0f / 255.0f, 150.0f / 255.0f) : new Color(0.0f, 0.0f, 0.0f, 100.0f / 255.0f);
         choix2.colors = colours2;
-        best2 = (index+1) == 2 ? true : false;
+        best2 = (index+1) == 2;
 
         if (best2)
         {
@@ -1073,7 +1073,7 @@ public class SequenceTest : MonoBehaviour
         var colours3 = choix3.colors;
         colours3.normalColor = (index+1) == 3 ? new Color(133.0f / 255.0f, 242.0f / 255.0f, 124.0f / 255.0f, 150.0f / 255.0f) : new Color(0.0f, 0.0f, 0.0f, 100.0f / 255.0f);
         choix3.colors = colours3;
-        best3 = (index+1) == 3 ? true : false;
+        best3 = (index+1) == 3;
 
         if (best3)
         {

@@ -147,7 +147,7 @@ public class Prosimu_P5MP_LogicalValues
         string[] result = new string[logicalValue.Length];
         for (int i = 0; i < logicalValue.Length; i++)
         {
-            result[i] = Mathf.RoundToInt(logicalValue[i]).ToString("X4");
+            result[i] = logicalValue[i].ToString("X4");
         }
         return result;
     }

@@ -258,7 +258,7 @@ namespace LorreNix.MotionPlatformPackage.Prosimu_P5MP
             // Scales percent onto 16 bits and zero-pads to four hex digits. For example, 100 gives
             // FFFF and 1 gives 028F. Below 16 it would give only three digits, which would break
             // the Substring calls.
-            string finalPowerCap = (65535 * powerCap / 100) < 4096 ? "0" + (65535 * powerCap / 100).ToString("X") : (65535 * powerCap / 100).ToString("X");
+            string finalPowerCap = (ConvertToLogicalValue * powerCap / 100) < 4096 ? "0" + (ConvertToLogicalValue * powerCap / 100).ToString("X") : (ConvertToLogicalValue * powerCap / 100).ToString("X");
             // The CRC covers the header and payload only. The trailing 55 00 bytes are not
             // included.
             string crcPowerCapString = Get_CRC_16_CCITT_XMODEM("AA 01 04" + finalPowerCap.Substring(0, 2) + finalPowerCap.Substring(2, 2) + "00 00 00 00 00");
@@ -401,7 +401,7 @@ namespace LorreNix.MotionPlatformPackage.Prosimu_P5MP
                 temp = (UInt16)(i << 8);
                 for (int bitCount = 0; bitCount < 8; ++bitCount)
                 {
-                    if ((((UInt16)(crc ^ temp)) & 0x8000) != 0)
+                    if (((crc ^ temp) & 0x8000) != 0)
                     {
                         crc = (UInt16)((crc << 1) ^ ICRC16_POLYNOM);
                     }
