@@ -50,7 +50,7 @@ static class Charts
     }
 }
 
-/// <summary>Issue 5: polar and wavelet images, stabilogram, strategy, COG, ellipses; job 7: saving.</summary>
+/// <summary>Polar and wavelet images, stabilogram, strategy, COG, ellipses, and saving them.</summary>
 public class ChartsTests
 {
     [Fact]
@@ -163,7 +163,7 @@ public class ChartsTests
     /// <summary>
     /// A finished test (1 trial, 1 s sequences) of a patient of 70 kg, 14 kg on each front cell of
     /// the right plate, 7 kg on the others; one reading in three moves 0.7 kg from the rear to the
-    /// front of the right plate. Then the charts are saved (job 7).
+    /// front of the right plate. Then the charts are saved.
     /// </summary>
     [Fact]
     public void ChartsFinishedTestShowsEllipsesAndCOGAndSavesEveryChart()
@@ -211,13 +211,13 @@ public class ChartsTests
     }
 }
 
-/// <summary>Issue 8: the slips of the confidence ellipse and the polar image.</summary>
-public class SlipsTests
+/// <summary>The calculations of the confidence ellipse, the polar image and the wavelet image.</summary>
+public class ChartCalculationTests
 {
     static EllipseDeConfiance Ellipse() { return SequenceTest.instance.GetComponent<EllipseDeConfiance>(); }
 
     [Fact]
-    public void SlipsEllipseCentreOfTheSecondSequence()
+    public void EllipseCentreOfTheSecondSequence()
     {
         Play.Start();
         DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f));
@@ -253,13 +253,13 @@ public class SlipsTests
     }
 
     /// <summary>
-    /// Issue 11: a test (1 trial, 1 s sequences) swaying in a tilted cloud, 3.5 kg from the left
+    /// A test (1 trial, 1 s sequences) swaying in a tilted cloud, 3.5 kg from the left
     /// plate's rear-left cell to the right plate's front-right one and 1.75 kg between the front
     /// and rear cells, at two other rates; then sequence 1's trace with x still and y a sine, and
     /// that trace twice as wide.
     /// </summary>
     [Fact]
-    public void SlipsEllipseAxesFromTheTraceCovariance()
+    public void EllipseAxesFromTheTraceCovariance()
     {
         var rows = Enumerable.Range(0, 120).Select(i =>
         {
@@ -285,7 +285,7 @@ public class SlipsTests
     }
 
     [Fact]
-    public void SlipsEllipseOfAOnePointTraceBailsOut()
+    public void EllipseOfAOnePointTraceBailsOut()
     {
         Play.Start();
         DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f));
@@ -298,7 +298,7 @@ public class SlipsTests
     }
 
     [Fact]
-    public void SlipsPolarCentreOfTheSecondSequence()
+    public void PolarCentreOfTheSecondSequence()
     {
         Play.Start();
         DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f));
@@ -310,7 +310,7 @@ public class SlipsTests
     }
 
     [Fact]
-    public void SlipsPolarImageOfATraceStartingAtItsCentre()
+    public void PolarImageOfATraceStartingAtItsCentre()
     {
         Play.Start();
         DataManager.instance.setGoodData(1, Charts.Cross(0.5f, 0.5f, 0.25f, 0.125f, atCentre: true));
@@ -318,9 +318,9 @@ public class SlipsTests
         Assert.NotNull(DataManager.instance.getImagePolaire(1));
     }
 
-    /// <summary>Issue 18: a two-point trace, a trace along y = x whose far end is below the mean, their path.</summary>
+    /// <summary>A two-point trace, a trace along y = x whose far end is below the mean, their path.</summary>
     [Fact]
-    public void SlipsEllipseAngleAndPathOfShortTraces()
+    public void EllipseAngleAndPathOfShortTraces()
     {
         Play.Start();
         var traces = new[] { new List<Vector2> { new Vector2(0.25f, 0.25f), new Vector2(0.75f, 0.75f) },
@@ -335,9 +335,9 @@ public class SlipsTests
         }
     }
 
-    /// <summary>Issue 18: the polar extremes of a sequence loaded again, and a sequence with no data.</summary>
+    /// <summary>The polar extremes of a sequence loaded again, and a sequence with no data.</summary>
     [Fact]
-    public void SlipsPolarExtremesOfAReloadedSequenceAndNoData()
+    public void PolarExtremesOfAReloadedSequenceAndNoData()
     {
         Play.Start();
         Polaire pol = SequenceTest.instance.pol;
@@ -357,12 +357,12 @@ public class SlipsTests
     }
 
     /// <summary>
-    /// Issue 18: the first wavelet image of a run (the component's stride factor is still 1 s x 4,
+    /// The first wavelet image of a run (the component's stride factor is still 1 s x 4,
     /// so the low lines step two samples): the bottom row, line 510, shows sample 1 (columns 9 to
     /// 16) filled from sample 2 (columns 17 to 24).
     /// </summary>
     [Fact]
-    public void SlipsWaveletCellsBetweenStridedSamplesAreFilled()
+    public void WaveletCellsBetweenStridedSamplesAreFilled()
     {
         Play.Start();
         Play.Command("set SequenceTest.dureeSequence 1");

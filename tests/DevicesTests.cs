@@ -33,7 +33,7 @@ static class Devices
     public static Modifier Current() { return MotionPlatform_Manager.instance.GetCurrentModifiers(); }
 }
 
-/// <summary>Job 6: the plates' live readouts, cursor, sway graphs and connection state.</summary>
+/// <summary>The plates' live readouts, cursor, sway graphs and connection state.</summary>
 public class PlatesTests
 {
     [Fact]
@@ -110,7 +110,7 @@ public class PlatesTests
     }
 }
 
-/// <summary>Job 10: the P5MP controller's factors, operator panel, flexible mode, centring, emergency stop.</summary>
+/// <summary>The P5MP controller's factors, operator panel, flexible mode, centring, emergency stop.</summary>
 public class MotionPlatformTests
 {
     [Fact]
@@ -215,7 +215,7 @@ public class MotionPlatformTests
         Assert.Equal(0.5f, Devices.Current().up, 5);
     }
 
-    /// <summary>Issue 12: the operator panel's toggles, ticked on the console, reach the controller.</summary>
+    /// <summary>The operator panel's toggles, ticked on the console, reach the controller.</summary>
     [Fact]
     public void PanelTogglesTurnTheModesOnAndOffAndTheCentreToggleCentres()
     {
@@ -261,7 +261,7 @@ public class MotionPlatformTests
     }
 }
 
-/// <summary>Job 13: SliderValue, TrialCountFromGhost, DefilementFeedBack, ResetScrollView, ModeSouple.</summary>
+/// <summary>SliderValue, TrialCountFromGhost, DefilementFeedBack, ResetScrollView, ModeSouple.</summary>
 public class SmallComponentsTests
 {
     [Fact]

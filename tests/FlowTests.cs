@@ -29,7 +29,7 @@ static class Flow
     }
 }
 
-/// <summary>Job 1: setting up a test.</summary>
+/// <summary>Setting up a test.</summary>
 public class FlowSetupTests
 {
     [Fact]
@@ -78,7 +78,7 @@ public class FlowSetupTests
     }
 }
 
-/// <summary>Job 2: the between-trial and choose-best popups.</summary>
+/// <summary>The between-trial and choose-best popups.</summary>
 public class FlowPopupTests
 {
     [Fact]
@@ -132,7 +132,7 @@ public class FlowPopupTests
     }
 }
 
-/// <summary>Job 3: random order, rerun one sequence, stop a sequence, stop the test.</summary>
+/// <summary>Random order, rerun one sequence, stop a sequence, stop the test.</summary>
 public class FlowOrderTests
 {
     [Fact]
@@ -227,7 +227,7 @@ public class FlowOrderTests
     }
 }
 
-/// <summary>Job 4: the scoring rules.</summary>
+/// <summary>The scoring rules.</summary>
 public class ScoresTests
 {
     [Fact]
@@ -300,7 +300,7 @@ public class ScoresTests
     }
 }
 
-/// <summary>Issue 13: a redone trial, a restarted sequence and a new test drop the fall marks.</summary>
+/// <summary>A redone trial, a restarted sequence and a new test drop the fall marks.</summary>
 public class FallMarksTests
 {
     static void Redo()
@@ -352,7 +352,7 @@ public class FallMarksTests
     }
 }
 
-/// <summary>Job 11: headset mode.</summary>
+/// <summary>Headset mode.</summary>
 public class HeadsetTests
 {
     [Fact]

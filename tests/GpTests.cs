@@ -78,7 +78,7 @@ static class Gp
     }
 }
 
-/// <summary>GP's values into the screen at start, and Input.json rewritten at launch (job 8).</summary>
+/// <summary>GP's values into the screen at start, and Input.json rewritten at launch.</summary>
 public class GpInputTests
 {
     [Fact]
@@ -105,7 +105,7 @@ public class GpInputTests
         Assert.Equal("Height", parameters["Taille"].Name["English"]);
     }
 
-    /// <summary>Issue 19: a module parameter named in English only, and an empty entry.</summary>
+    /// <summary>A module parameter named in English only, and an empty entry.</summary>
     [Fact]
     public void RefreshAndImportSkipUnnamedOrEmptyParameters()
     {
@@ -130,7 +130,7 @@ public class GpInputTests
     }
 }
 
-/// <summary>The export at quit (job 8): images as JPG, Output.json, the quit cancelled then completed.</summary>
+/// <summary>The export at quit: images as JPG, Output.json, the quit cancelled then completed.</summary>
 public class GpOutputTests
 {
     /// <summary>
@@ -224,7 +224,7 @@ public class GpOutputTests
     }
 }
 
-/// <summary>The language (job 9): GP's settings, the language button and the dropdown.</summary>
+/// <summary>The language: GP's settings, the language button and the dropdown.</summary>
 public class LanguageTests
 {
     [Fact]

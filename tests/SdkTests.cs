@@ -8,7 +8,7 @@ using LorreNix.MotionPlatformPackage.Prosimu_P5MP;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-/// <summary>The SDK's library calls (job 12) and the LorreNix Debug formatting (job 13).</summary>
+/// <summary>The SDK's library calls and the LorreNix Debug formatting.</summary>
 public class SdkTests
 {
     static readonly Encoding cp1252 = Encoding.GetEncoding(1252);
@@ -155,7 +155,7 @@ public class SdkTests
     [Fact]
     public void EqualParametersStepsAndSubmodulesAreFoundInHashedCollections()
     {
-        // Issue 8, slip 10: a clone whose other fields then differ is still equal, so it must hash alike.
+        // A clone whose other fields then differ is still equal, so it must hash alike.
         AParameter p = Param("Séquence", "x");
         AParameter pc = p.Clone();
         pc.Name = new Dictionary<string, string>();
@@ -200,7 +200,7 @@ public class SdkTests
     }
 }
 
-/// <summary>The bytes P5MP is sent for a pitch/roll/heave (issue 4), and Distance (issue 8, slip 8).</summary>
+/// <summary>The bytes P5MP is sent for a pitch/roll/heave, and Distance.</summary>
 public class PlatformFrameTests
 {
     // Platform 1.41 x 0.90 m, 0.10 m actuators at 95 %: mid-travel 0.05 m, usable 0.0025..0.0975 m.
@@ -240,7 +240,7 @@ public class PlatformFrameTests
         var a = new Prosimu_P5MP_LogicalValues { logicalValue = new[] { 1000, 30000, 500, 0 } };
         var b = new Prosimu_P5MP_LogicalValues { logicalValue = new[] { 30000, 1000, 500, 65535 } };
         Assert.Equal(new[] { 29000, 29000, 0, 65535 }, Prosimu_P5MP_LogicalValues.Distance(a, b).logicalValue);
-        // One argument (issue 20): the absolute values of a difference, not scaled as 0..1 values.
+        // One argument: the absolute values of a difference, not scaled as 0..1 values.
         Assert.Equal(new[] { 29000, 29000, 0, 65535 }, Prosimu_P5MP_LogicalValues.Distance(a - b).logicalValue);
     }
 
